@@ -34,10 +34,10 @@ namespace EEG_APP
             string filepath = "D:/alenka/GDF/test_datovejch_typu/sig_double.gdf";
             // Each sample file loads only if present; a missing path is skipped silently.
             if(File.Exists(filepath))
-                c.loadFile(filepath);
+                w.openFile(filepath);
             filepath = "C:/Skola/DP/eeg_app/P26_10_1_spike.GDF";
             if (File.Exists(filepath))
-                c.loadFile(filepath);
+                w.openFile(filepath);
             // Blocks until the main window closes.
             Application.Run(w);
             

@@ -45,7 +45,7 @@ namespace doctor_ui
 
         private void EventViewer_FormClosing(object sender, FormClosingEventArgs e)
         {
-            Module doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
+            global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
             DoctorView doct = ((DoctorModule)doctModule).view;
 
             // Each index in highlightIndex points into core.EegEvents. The flags must be cleared
@@ -404,7 +404,7 @@ namespace doctor_ui
         // Event handler for when row is added to grid view
         private void EventDataGridView_UserAddedRow(object sender, DataGridViewRowEventArgs e)
         {
-            Module doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
+            global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
             DoctorView doct = ((DoctorModule)doctModule).view;
             doct.Update();
         }
@@ -435,7 +435,7 @@ namespace doctor_ui
 
                 try
                 {
-                    Module doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
+                    global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
                     DoctorView doct = ((DoctorModule)doctModule).view;
 
                     int index = dgv.CurrentCell.RowIndex;
@@ -496,7 +496,7 @@ namespace doctor_ui
             // selected now stay highlighted. highlightIndex stores positions in core.EegEvents,
             // not grid rows.
             core = global::core.Core.getCore();
-            Module doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
+            global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
             DoctorView doct = ((DoctorModule)doctModule).view;
 
             try
@@ -635,7 +635,7 @@ namespace doctor_ui
                 }
                 dataGridView1.Update();
 
-                Module doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
+                global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
                 DoctorView doct = ((DoctorModule)doctModule).view;
                 doct.Update();
                 core.updateViews(false);

@@ -40,7 +40,7 @@ namespace doctor_ui
         private Button EditMacroButton;
         private Label label1;
         private Button NewMacroButton;
-        private ColorDialog colorDialog1;
+        private System.Windows.Forms.ColorDialog colorDialog1;
         private System.Windows.Forms.DataGridViewTextBoxColumn IdColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn LabelColumn;
         private System.Windows.Forms.DataGridViewImageColumn ColorColumn;
@@ -624,7 +624,7 @@ namespace doctor_ui
             //user clicked the color column:
             if (dataGridView.Columns[e.ColumnIndex].Name.Equals("ColorColumn"))
             {
-                colorDialog1 = new ColorDialog();
+                colorDialog1 = new System.Windows.Forms.ColorDialog();
                 colorDialog1.FullOpen = true;
                 colorDialog1.AnyColor = true;
                 colorDialog1.SolidColorOnly = true;

@@ -277,12 +277,22 @@ namespace EEG
             openFileDialog1.Filter = "(*.gdf)|*.gdf|(*.*)|*.*";
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
+                openFile(openFileDialog1.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Opens a recording as File > Open does.
+        /// </summary>
+        public void openFile(string fileName)
+        {
+            {
                 // The steps run in order: reset the views, load the file, build montages, then
                 // enable the View items. updateViews runs last, after loadMontages has set the
                 // active montage.
                 this.core.InitializeViews();
                 Console.WriteLine("start reading");
-                this.core.loadFile(openFileDialog1.FileName);
+                this.core.loadFile(fileName);
                 Console.WriteLine("stop reading");
 
                 loadMontages();
