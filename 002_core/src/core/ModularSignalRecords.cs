@@ -21,10 +21,10 @@ namespace core
         }
 
         /// <summary>
-        /// This hides the base method instead of overriding it, so only calls made through this
-        /// type, such as the indexer below, reach it.
+        /// Overrides the base method, so a composite nested in another composite is read through
+        /// its components too.
         /// </summary>
-        public float readValueFromFile(int samplePosition, bool use_buffer = false, bool isRebuffing = false)
+        public override float readValueFromFile(int samplePosition, bool use_buffer = false, bool isRebuffing = false)
         {
             ModularSignal tmp = signal as ModularSignal;
             float ret = 0;

@@ -165,7 +165,7 @@ namespace core
             properts.GenerateExecutable = false;
             properts.GenerateInMemory = true;
             properts.ReferencedAssemblies.Add("System.dll");
-            properts.ReferencedAssemblies.Add(Core.getCore().StartUpPath + "/core.dll");
+            properts.ReferencedAssemblies.Add(typeof(Core).Assembly.Location);
 
             CompilerResults compile_result = compiler.CompileAssemblyFromSource(properts, include);
 
@@ -224,7 +224,7 @@ namespace core
             properts.GenerateExecutable = false;
             properts.GenerateInMemory = true;
             properts.ReferencedAssemblies.Add("System.dll");
-            properts.ReferencedAssemblies.Add(Core.getCore().StartUpPath + "/core.dll");
+            properts.ReferencedAssemblies.Add(typeof(Core).Assembly.Location);
 
             CompilerResults compile_result = compiler.CompileAssemblyFromSource(properts, include);
 
