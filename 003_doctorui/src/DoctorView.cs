@@ -188,11 +188,16 @@ namespace doctor_ui
         /// </summary>
         public void addMontagesToMenu()
         {
-            Montage active = core.activeMontage;
+            Montage active = core.activeMontage, edited = null;
+            if (montageWindow != null && montageWindow.formulaChanged && Settings.montage_list.Contains(montageWindow.montage))
+            {
+                edited = montageWindow.montage;
+                edited.computeSignals();
+                montageWindow.formulaChanged = false;
+            }
             Montage listed = Settings.montage_list.Find(mo => active != null && mo.id == active.id);
             if (listed == null && Settings.montage_list.Count > 0) listed = Settings.montage_list[0];
-            bool changed = montageWindow != null && montageWindow.formulaChanged && montageWindow.montage == listed;
-            if (listed != null && (listed != active || changed)) activateMontage(listed, changed);
+            if (listed != null && (listed != active || listed == edited)) activateMontage(listed, false);
 
             MontageStripMenuItem.DropDownItems.Clear();
             foreach (Montage mo in Settings.montage_list)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using core;
 using Microsoft.Win32;
 using SharpGL;
@@ -68,9 +69,8 @@ namespace doctor_ui
         /// </summary>
         public void InsertClickEvent(int s, float position, int X, int Y)
         {
-            // The upper bound is inclusive, so s may equal the signal count; the valid range of
-            // core.getSignal is not shown here.
-            if (s >= 0 && s <= core.currentFile.getSignals().Length)
+            // s is a trace of the active montage, as core.getSignal takes it.
+            if (s >= 0 && s < core.getSignals().Length)
             {
                 current_event = new EEGEvent();
                 current_event.montageId = core.activeMontage.id;
@@ -81,9 +81,8 @@ namespace doctor_ui
                 current_event.addSignal(core.getSignal(s));
                 if (core.EegEvents.Count > 0)
                 {
-                    // New IDs are the last listed event's ID plus one, not the maximum ID; this
-                    // stays unique only while the list keeps ascending IDs at its end.
-                    current_event.ID = core.EegEvents[core.EegEvents.Count - 1].ID + 1;
+                    // New IDs follow the highest ID, so they stay unique after deletions.
+                    current_event.ID = core.EegEvents.Max(e => e.ID) + 1;
                 }
                 else
                 {
@@ -108,7 +107,7 @@ namespace doctor_ui
             current_event.montageId = core.activeMontage.id;
             if (core.EegEvents.Count > 0)
             {
-                current_event.ID = core.EegEvents[core.EegEvents.Count - 1].ID + 1;
+                current_event.ID = core.EegEvents.Max(e => e.ID) + 1;
             }
             else
             {
@@ -207,7 +206,8 @@ namespace doctor_ui
             {
                 // Events with no channels match any signal; with s null the match otherwise
                 // depends on containsSignal.
-                if (evnt.Channels == 0 || evnt.containsSignal(s))
+                // Only events that are drawn: of the active montage and of a shown type.
+                if ((evnt.Channels == 0 || evnt.containsSignal(s)) && evnt.montageId == core.activeMontage.id && evnt.color.isShown)
                 {
                     // Among covering events, picks the one whose start is nearest the position,
                     // i.e. the latest start.
@@ -265,20 +265,17 @@ namespace doctor_ui
                 }
                 //min duration
                 int width = ((DoctorModule)core.getView(Properties.Settings.Default.viewName)).view.Width;
-                // Events narrower than 5 pixels at the current view width are dropped as
+                // New events dragged narrower than 5 pixels at the current view width are dropped as
                 // accidental clicks; the Note below is still written to the removed object.
-                if (current_event.EndPoint(width) - current_event.StartPoint(width) < 5)
+                if (stav == STATE_ADDING && current_event.EndPoint(width) - current_event.StartPoint(width) < 5)
                 {
                     core.EegEvents.Remove(current_event);
                 }
-                DoctorView view = ((DoctorModule)core.getView(Properties.Settings.Default.viewName)).view;
-                if (view.eventViewer != null)
-                {
-                    view.eventViewer.InitializeList();
-                }
                 #region Id
                 // Note becomes montage label, separator, first trace ID and, for several signals,
-                // " - " and the last trace ID, then a separator.
+                // " - " and the last trace ID, then a separator and the user's text, which is kept.
+                int userText = current_event.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
+                string text = userText < 0 ? "" : current_event.Note.Substring(userText + CONSTANT.DefaultMontageLabelSerarator.Length);
                 current_event.Note = core.activeMontage.Label + CONSTANT.DefaultMontageLabelSerarator;
                 if (current_event.Signals.Length > 0)
                 {
@@ -292,7 +289,13 @@ namespace doctor_ui
                     else
                         current_event.Note += CONSTANT.DefaultMontageLabelSerarator;
                 }
+                current_event.Note += text;
                 #endregion
+                DoctorView view = ((DoctorModule)core.getView(Properties.Settings.Default.viewName)).view;
+                if (view.eventViewer != null)
+                {
+                    view.eventViewer.InitializeList();
+                }
             }
             if (isDebugging)
             {

@@ -19,7 +19,7 @@ namespace doctor_ui
         public bool activeChannelsOnly = false;
 
         BindingSource bs = new BindingSource();
-        List<int> highlightIndex = new List<int>();
+        List<core.EEGEvent> highlightIndex = new List<core.EEGEvent>();
 
         private DataGridViewColumn sortedColumn = null;
         private System.ComponentModel.ListSortDirection sortdirection;
@@ -48,13 +48,13 @@ namespace doctor_ui
             global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
             DoctorView doct = ((DoctorModule)doctModule).view;
 
-            // Each index in highlightIndex points into core.EegEvents. The flags must be cleared
-            // before the window goes away, or the events stay highlighted in the main view.
+            // highlightIndex holds the highlighted events. The flags must be cleared before the
+            // window goes away, or the events stay highlighted in the main view.
             if (highlightIndex.Count > 0)
             {
-                foreach (int index in highlightIndex)
+                foreach (core.EEGEvent ev in highlightIndex)
                 {
-                    core.EegEvents[index].Highlighted = false;
+                    ev.Highlighted = false;
                 }
                 highlightIndex.Clear();
             }
@@ -406,7 +406,7 @@ namespace doctor_ui
         {
             global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
             DoctorView doct = ((DoctorModule)doctModule).view;
-            doct.Update();
+            doct.update();
         }
 
         // Handling incorrect updates in underlying DataSource
@@ -458,14 +458,14 @@ namespace doctor_ui
                         // edge, then clamps the offset into [0, length - timeScale]. For example,
                         // with start 12, position 0.2 and timeScale 10, the offset is 10. With
                         // start 1, it clamps to 0.
-                        core.time_offset = er.start - (global::core.Settings.GRAPH_LABEL_POSITION * core.timeScale);
+                        core.time_offset = er.ev.Position - (global::core.Settings.GRAPH_LABEL_POSITION * core.timeScale);
                         if (core.time_offset < 0)
                             core.time_offset = 0;
                         if (core.time_offset+core.timeScale > core.currentFile.getLength())
                             core.time_offset = core.currentFile.getLength() - core.timeScale;       
                     }
 
-                    doct.Update();
+                    doct.applyFilter();
                     core.updateViews(false);
                 }
                 catch (Exception)
@@ -493,8 +493,7 @@ namespace doctor_ui
         private void dataGridView1_SelectionChanged(object sender, EventArgs e)
         {
             // Runs on every selection change. Old highlights are dropped first so only the rows
-            // selected now stay highlighted. highlightIndex stores positions in core.EegEvents,
-            // not grid rows.
+            // selected now stay highlighted. highlightIndex stores the events, not grid rows.
             core = global::core.Core.getCore();
             global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
             DoctorView doct = ((DoctorModule)doctModule).view;
@@ -506,9 +505,9 @@ namespace doctor_ui
                 // Clear old highlights
                 if (highlightIndex.Count > 0)
                 {
-                    foreach (int index in highlightIndex)
+                    foreach (core.EEGEvent ev in highlightIndex)
                     {
-                        core.EegEvents[index].Highlighted = false;
+                        ev.Highlighted = false;
                     }
                     highlightIndex.Clear();
                 }
@@ -527,15 +526,15 @@ namespace doctor_ui
                     int rowIndex = core.EegEvents.IndexOf(eegEvent);
                     
 
-                    highlightIndex.Add(rowIndex);
-                    core.EegEvents[rowIndex].Highlighted = true;
+                    highlightIndex.Add(eegEvent);
+                    eegEvent.Highlighted = true;
                 }
             }
             catch (Exception)
             {
             }
 
-            doct.Update();
+            doct.update();
             core.updateViews(false);
         }
 
@@ -582,12 +581,8 @@ namespace doctor_ui
                         {
                             if (er.channelsID[0] == 0)
                             {
-                                core.Signal[] signals = core.activeMontage.getSignals();
-                                foreach (core.Signal s in signals)
-                                {
-                                    if (!core.EegEvents[index].containsSignal(s))
-                                        core.EegEvents[index].addSignal(s);
-                                }
+                                // "all" is an event without channels.
+                                core.EegEvents[index].clearSignals();
                             }
                             else
                             {
@@ -637,7 +632,7 @@ namespace doctor_ui
 
                 global::core.View doctModule = core.getView(doctor_ui.Properties.Settings.Default.viewName);
                 DoctorView doct = ((DoctorModule)doctModule).view;
-                doct.Update();
+                doct.update();
                 core.updateViews(false);
             }
             catch (Exception) { }

@@ -165,6 +165,7 @@ namespace doctor_ui
         {
             if (e.Button == MouseButtons.Left)
             {
+                if (mousePressed) ((DoctorModule)core.getView(Properties.Settings.Default.viewName)).view.applyFilter();
                 mousePressed = false;
                 scrollbarClicked = false;
             }

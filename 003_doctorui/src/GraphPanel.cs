@@ -239,9 +239,9 @@ namespace doctor_ui
         /// <returns>Pixelova pozice ve vnitrnim okne openGL</returns>
         public int convertTimePositionToXYPosition(float position)
         {
-            // This scales by the full viewSize width, not winWidth. Example: width 1050 and
+            // This scales by winWidth, as the traces and events do. Example: width 1050 and
             // timeScale 10 give 105 px per second, so 2 s maps to 210.
-            float x = (dv.viewSize.Width / core.timeScale);
+            float x = (winWidth / core.timeScale);
             return (int)(x * position);
         }
 
@@ -293,14 +293,14 @@ namespace doctor_ui
                     {
                         j = 0;
                     }
-                    if (j > signals[i].signal.records.Length)
+                    if (j >= signals[i].signal.records.Length)
                     {
                         break;
                     }
                     // This must use the same y formula as printGraph (baseline plus amplitude ×
                     // calcValue, sign-flipped when inverted), or the picked trace will not match
                     // what is on screen.
-                    double posunutiGrafu = signals[i].signal.osa + signals[i].signal.records[j] * calcValue * inverseHelper;
+                    double posunutiGrafu = signals[i].signal.osa + signals[i].signal.records[j, true] * calcValue * inverseHelper;
                     double delta = Math.Abs(posunutiGrafu - Y);
                     if (delta < foundDelta)
                     {
@@ -677,15 +677,15 @@ namespace doctor_ui
 
                 if (kurzor > 0 && kurzor < lpSig.records.Length && kurzor < rpSig.records.Length)
                 {
-                    gl.Rect(i, lpSig.osa + (lpSig.records[kurzor] * inverseHelper) * lpSig.normalizeAmp * lpSig.ampScale * core.ampScale - pruhy,
-                        1 + i, rpSig.osa + (rpSig.records[kurzor] * inverseHelper) * rpSig.normalizeAmp * rpSig.ampScale * core.ampScale + pruhy);
+                    gl.Rect(i, lpSig.osa + (lpSig.records[kurzor, true] * inverseHelper) * lpSig.normalizeAmp * lpSig.ampScale * core.ampScale - pruhy,
+                        1 + i, rpSig.osa + (rpSig.records[kurzor, true] * inverseHelper) * rpSig.normalizeAmp * rpSig.ampScale * core.ampScale + pruhy);
                 }
             }
 
             //pro zvýrazňovací flag
             if (endPoint >= 5)
             {
-                yFlag = (int)(lpSig.osa + (lpSig.records[5] * inverseHelper) * lpSig.normalizeAmp * lpSig.ampScale * core.ampScale - pruhy + 3);
+                yFlag = (int)(lpSig.osa + (lpSig.records[recordAtXY(lpSig, startPoint), true] * inverseHelper) * lpSig.normalizeAmp * lpSig.ampScale * core.ampScale - pruhy + 3);
             }
             //pokud je event v edit modu, nebo je zvyraznen, pak nakresli i flagy. 
             if (ec.currentEvent == evnt || evnt.Highlighted)

@@ -61,6 +61,7 @@ namespace doctor_ui
                 if (e.KeyValue == 35) { // end
                     core.time_offset = core.currentFile.getLength() - core.timeScale;
                 }
+                if (e.KeyValue >= 33 && e.KeyValue <= 36) doctorView.applyFilter();
                 //event change
                 if (e.KeyValue == 192) { // ~ dalsi udalost
                     // Cycles forward through the event types and wraps from the last back to the

@@ -153,9 +153,9 @@ namespace doctor_ui
                     mdf.macroFormula = m;
                 }
             }
-            foreach (MontageSignal m in montage.trace_list)
+            foreach (ListViewItem li in this.GDFSignalListView.Items)
             {
-                mdf.traceList.Add(m.label);
+                mdf.traceList.Add(li.Text);
             }
             mdf.Show();
         }

@@ -193,11 +193,12 @@ namespace doctor_ui
                             showDetails.Click += new EventHandler(doctorView.eventShowDetails);
                             editNote.Click += new EventHandler(doctorView.eventEditNote);
                             delEvent.Click += new EventHandler(doctorView.eventDeleteEvent);
+                            doctorView.m.Collapse += (s, a) => state = STATE_FREE_FOR_ALL;
                         }
-                        // The state is set before Show so that the left release which picks a menu
-                        // item is handled by the menu branch in doMouseUp.
+                        // The state is set before Show and cleared when the menu closes, so a left
+                        // release meanwhile is handled by the menu branch in doMouseUp.
                         state = STATE_EVENT_MENU_DISPLAYED;
-                        doctorView.m.Show(doctorView, new Point(e.X, e.Y));
+                        doctorView.m.Show(openGLControl, new Point(e.X, e.Y));
                         return;
                     }
 
@@ -246,7 +247,7 @@ namespace doctor_ui
                     State = MouseControler.STATE_MOVING_EVENT;
                     Console.WriteLine("spusten posun");
                     int sig = graphPanel.signalAtXY(mousePosition);
-                    if (sig > 0)
+                    if (sig >= 0)
                     {
                         ec.findAndSetEvent(convertXYPositionToTimePosition(e.X), core.getSignal(sig));
                     }
@@ -364,14 +365,13 @@ namespace doctor_ui
             int signal = 0;
             signal = graphPanel.signalAtXY(mousePosition);
 
-            // signalAtXY returns a 1-based index here, so 0 or less means no trace and the lookup
-            // uses signal - 1. Amplitude lookup failures are ignored, and the label keeps its last
-            // value.
-            if (signal > 0)
+            // signalAtXY returns a 0-based trace index of the active montage. Amplitude lookup
+            // failures are ignored, and the label keeps its last value.
+            if (signal >= 0)
             {
                 try
                 {
-                    core.Signal s = core.currentFile.getSignal(signal - 1);
+                    core.Signal s = core.getSignal(signal);
                     int measurement = graphPanel.recordAtXY(s, mousePosition.X, false);
                     float a = s.records[measurement];
                     doctorView.amplabel.Text = (a + " uV");
@@ -424,7 +424,7 @@ namespace doctor_ui
             int sig = kc.selectedSignal;
             // Control plus the wheel changes the amplitude scale of the selected signal only, by
             // 0.5 per notch. The axes are recomputed after the repaint.
-            if (kc.pressedKey == 17 && sig > 0)
+            if (kc.pressedKey == 17 && sig >= 0)
             {
                 core.Signal s = core.activeMontage.getSignals()[sig];
 

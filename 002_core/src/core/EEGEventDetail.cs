@@ -101,16 +101,8 @@ namespace core
                 }
 
 
-                // montageId 0 and 1 both map to the first montage; any other ID maps to list
-                // position montageId-1.
-                if (evnt.montageId == 0)
-                {
-                    index = 0; 
-                }
-                else
-                {
-                    index = evnt.montageId-1;
-                }
+                // The montage is looked up by its id; an unknown id maps to the first montage.
+                index = Math.Max(0, Settings.montage_list.FindIndex(m => m.id == evnt.montageId));
 
                 
 

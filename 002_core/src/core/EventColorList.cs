@@ -70,6 +70,7 @@ namespace core {
             }
         }
         protected override void OnClear() {
+            this.List.Clear();
         }
         protected override void OnClearComplete() {
             this.OnListChanged(resetEvent);
@@ -186,9 +187,9 @@ namespace core {
             this.isSorted = true;
         }
         private int CompareRecords(EventColor a, EventColor b) {
-            // The multiplier is 1 for descending and -1 otherwise. A null item counts as larger
-            // than any item in descending order, and as smaller in ascending order.
-            int direction = this.sortDirection == ListSortDirection.Descending ? 1 : -1;
+            // The multiplier is -1 for descending and 1 otherwise. A null item counts as smaller
+            // than any item in descending order, and as larger in ascending order.
+            int direction = this.sortDirection == ListSortDirection.Descending ? -1 : 1;
             if (a == null) {
                 if (b == null) {
                     return 0;

@@ -64,6 +64,8 @@ namespace core
             // This goes through the setter, which also clamps the IDs and can rewrite ev.Note with
             // montage and channel labels.
             this.ChannelsIds = eDetail.ChannelsIds;
+            // The setter rewrites the note; showing the event must not change it.
+            ev.Note = note;
             channelsName = eDetail.ChannelsNames;
             eventID = e.ID;
             // isNew is set last, so the setters above act on the event even for a new record.
@@ -265,17 +267,8 @@ namespace core
                 {
                     return;
                 }
-                int montageid;
-                // montageId is used 1-based as an index into Settings.montage_list, and 0 also
-                // maps to the first montage.
-                if (ev.montageId == 0)
-                {
-                    montageid = 0;
-                }
-                else
-                {
-                    montageid = ev.montageId - 1;
-                }
+                // The montage is looked up by its id; an unknown id maps to the first montage.
+                int montageid = Math.Max(0, Settings.montage_list.FindIndex(m => m.id == ev.montageId));
 
 
 
@@ -349,7 +342,7 @@ namespace core
                             // text and is carried over.
                             index += CONSTANT.DefaultMontageLabelSerarator.Length;
                             String pomLabel;
-                            if (index < 0)
+                            if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
                                 pomLabel = "";
                             else
                                 pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
@@ -377,7 +370,7 @@ namespace core
                         int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
                         index += CONSTANT.DefaultMontageLabelSerarator.Length;
                         String pomLabel;
-                        if (index < 0)
+                        if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
                             pomLabel = "";
                         else
                             pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
@@ -411,7 +404,7 @@ namespace core
                             int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
                             index += CONSTANT.DefaultMontageLabelSerarator.Length;
                             String pomLabel;
-                            if (index < 0)
+                            if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
                                 pomLabel = "";
                             else
                                 pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));

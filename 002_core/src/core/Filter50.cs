@@ -201,6 +201,7 @@ namespace core
 
             // Where the block does not touch the start or end of the recording, 50 samples at that
             // edge are left out of the written range.
+            int first = startIndex;
             if (startIndex > 0)
             {
                 startIndex += 50;
@@ -213,7 +214,7 @@ namespace core
 
             for (i = startIndex; i < endIndex; i++)
             {
-                s.fftRecord.records.WriteValue(i, (float)invRecord[i - startIndex]);
+                s.fftRecord.records.WriteValue(i, (float)invRecord[i - first]);
             }
 
             s.fftRecord.records.EndWrite();

@@ -374,6 +374,7 @@ namespace core
                 EventColor temp = new EventColor(false);
                 temp.ID = 9999;
                 temp.setColor("0xff0000");
+                temp.setOpacity(102);
                 Settings.addColor(temp);
             }
 
@@ -416,10 +417,9 @@ namespace core
         {
             FileStream fileToOpen = new FileStream(fileName, FileMode.OpenOrCreate);
             BinaryWriter binaryWriter = new BinaryWriter(fileToOpen);
-            FileName = FileName.Substring(0, FileName.LastIndexOf(".")) + ".GDF";
             fileName = fileName.Replace("\\", "/");
             FileName = FileName.Replace("\\", "/");
-            if (FileName != fileName)
+            if (Path.GetFullPath(FileName) != Path.GetFullPath(fileName))
             {
                 FileStream streamOdkud = new FileStream(FileName, FileMode.Open, FileAccess.Read); streamOdkud.Position = fileToOpen.Position = 0;
                 streamOdkud.CopyTo(fileToOpen, CONSTANT.SIGNAL_RECORD_COPY_BUFFER_LENGTH);
@@ -448,10 +448,10 @@ namespace core
             {
                 int typ = e.color.ID;
                 int trace = 0;
-                int pos = (int)(e.Position * SampleRate);
+                int pos = (int)Math.Round(e.Position * SampleRate);
                 if (e.Signals.Length == 1) trace = e.Signals[0].ID;
                 if (e.Signals.Length > 1) Console.WriteLine("detekovan event s vice kanaly");
-                int dur = (int)(e.Duration * SampleRate);
+                int dur = (int)Math.Round(e.Duration * SampleRate);
                 Byte[] Output4 = new Byte[4];
                 Byte[] Output5 = new Byte[2];
                 Byte[] Output7 = new Byte[2];
@@ -685,6 +685,8 @@ namespace core
             int mode = numberOfEvents[0];
             ushort pocetEventu =BitConverter.ToUInt16(numberOfNonTimeEvents,0);
             samplerateAssociatedWithEventPositions = (float)BitConverter.ToSingle(eventSampleRate, 0);
+            // Without an event table, events are stored at the signals' rate (samples per second).
+            if (samplerateAssociatedWithEventPositions == 0) samplerateAssociatedWithEventPositions = signals[0].SamplesPerRecord;
 
             Console.WriteLine("pocetEventu: " + pocetEventu);
             int lastValue = 0;
@@ -996,7 +998,7 @@ namespace core
                     Trace = splitArray(Trace, (int)(8 + numberOfEvents * 6 + 2 * k));
                     Duration = splitArray(Duration, (int)(8 + numberOfEvents * 8 + 4 * k));
                     Text_offset = splitArray(Text_offset, (int)(8 + numberOfEvents * 12 + 2 * k));
-                    numberOfSignals1 = splitArray(numberOfSignals1, (int)(8 + numberOfEvents * 14 + 2 * k));
+                    numberOfSignals1 = splitArray(numberOfSignals1, (int)(8 + numberOfEvents * 6 + 2 * k));
 
                     UInt32 position = BitConverter.ToUInt32(Position, 0);
                     ushort type = BitConverter.ToUInt16(Type, 0);
@@ -1012,7 +1014,6 @@ namespace core
                         ev.clearSignals();
 
                     }
-                    else continue;
 
 
 
@@ -1022,7 +1023,7 @@ namespace core
                         Byte[] traceIndex = new Byte[2];
                         traceIndex = splitArray(traceIndex, (int)(8 + numberOfEvents * 16 + prevus + 2 * l));
                         ushort val = BitConverter.ToUInt16(traceIndex, 0);
-                        if (val > 0)
+                        if (val > 0 && ev != null)
                         {
                             ev.montageTraceIndexes.Add((int)val);
                         }
@@ -1096,9 +1097,9 @@ namespace core
             foreach (EEGEvent e in core.EegEvents.ToArray())
             {
                 int typ = e.color.ID;
-                int pos = (int)(e.Position * SampleRate);
+                int pos = (int)Math.Round(e.Position * SampleRate);
                 int count = e.Signals.Length;
-                int dur = (int)(e.Duration * SampleRate);
+                int dur = (int)Math.Round(e.Duration * SampleRate);
                 Byte[] comment = new Byte[0];
                 if (e.Note != null)
                 {
@@ -1197,7 +1198,7 @@ namespace core
         {
             try
             {
-                signalStream.Close();
+                foreach (Signal s in signals) s.closeRecords();
                 signals = null;  
             }
             catch (Exception)

@@ -290,7 +290,8 @@ namespace core
         }
 
         public void deleteEvents(int boundID = 0)
-        {        
+        {
+            Core.getCore().EegEvents.RemoveAll(e => e.montageId == id);
         }
 
 
@@ -351,7 +352,16 @@ namespace core
 
             foreach (EEGEvent eeg_event in core.EegEvents)
             {
+                // Events read from the file are resolved now that the montages exist; those
+                // without a montage belong to the one shown first, on the traces of their channels.
+                eeg_event.getMontageInfo();
+                if (eeg_event.montage == null) eeg_event.montageId = core.activeMontage.id;
                 if (eeg_event.montageId != core.activeMontage.id) { continue; }
+                foreach (Signal s in eeg_event.Signals)
+                {
+                    MontageSignal trace = core.activeMontage.trace_list.Find(ms => ms.signal is ModularSignal && ((ModularSignal)ms.signal).signals.Contains(s));
+                    if (trace != null) { eeg_event.removeSignal(s); eeg_event.addSignal(trace.signal); }
+                }
 
                 foreach (int ID in new List<int>(eeg_event.montageTraceIndexes))
                 {

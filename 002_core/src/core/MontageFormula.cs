@@ -45,7 +45,8 @@ namespace core
             {
                 try
                 {
-                    signal = (Signal)dyn_class.GetType().InvokeMember("ComputeSignal", System.Reflection.BindingFlags.InvokeMethod, null, dyn_class, null);
+                    List<Signal> macros = montage.macro_list.ConvertAll(mf => mf.signal);
+                    signal = (Signal)dyn_class.GetType().InvokeMember("ComputeSignal", System.Reflection.BindingFlags.InvokeMethod, null, dyn_class, new object[] { macros });
 
                     if (!(signal is ModularSignal))
                     {
@@ -65,7 +66,7 @@ namespace core
                 }
                 else
                 {
-                    signal.ID = (int)ID;
+                    if (ID is int) signal.ID = (int)ID;
                 }
             }
         }
@@ -144,17 +145,9 @@ namespace core
                 namespace core {
                     public class DynamicCompute {
 
-                        public Signal ComputeSignal(){
+                        public Signal ComputeSignal(List<Signal> macros){
                             Core c = Core.getCore();
                             Signal[] signals = c.currentFile.getSignals();
-                            List<Signal> macros = new List<Signal>();
-                            if(c.activeMontage!= null)
-                            {
-                                foreach (MacroFormula mf in c.activeMontage.macro_list)
-                                {
-                                    macros.Add(mf.signal);
-                                }
-                            }
                             try{
                                 return " + formulaCode + ";}catch(Exception){return null;}}}}";
 
@@ -202,17 +195,9 @@ namespace core
                 namespace core {
                     public class DynamicCompute {
 
-                        public Signal ComputeSignal(){
+                        public Signal ComputeSignal(List<Signal> macros){
                             Core c = Core.getCore();
                             Signal[] signals = c.currentFile.getSignals();
-                            List<Signal> macros = new List<Signal>();
-                            if(c.activeMontage!= null)
-                            {
-                                foreach (MacroFormula mf in c.activeMontage.macro_list)
-                                {
-                                    macros.Add(mf.signal);
-                                }
-                            }
                             try{
                                 return " + formulaCode + ";}catch(Exception){return null;}}}}";
 
@@ -272,7 +257,7 @@ namespace core
                 }
 
                 // potom testuj na ostatni znaky
-                pattern = "[^+\\-\\*/ \\}\\{\\)\\(\\]\\[0]";
+                pattern = "[^+\\-\\*/ \\}\\{\\)\\(\\]\\[0-9.]";
                 Match m2 = Regex.Match(s, pattern);
                 if (m2.Success)
                 {

@@ -258,7 +258,6 @@ namespace core
             String filetype = file.Substring(file.LastIndexOf(".") + 1, file.Length - file.LastIndexOf(".") - 1).ToLower();
             if (filetype.Equals("gdf"))
             {
-                deleteUnusedFiles();
                 // Assigned through the field so the zoom-around-point shift in timeScale does not
                 // run.
                 this.time_scale = 10.73f;
@@ -273,6 +272,7 @@ namespace core
                     // Montages are cleared only when a previous file was open.
                     Settings.montage_list.Clear();
                 }
+                deleteUnusedFiles();
                 gdf = new GDFFile(file);
                 gdf.readFile();
             }

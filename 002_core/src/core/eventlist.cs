@@ -1,6 +1,7 @@
 using System;
 using System.Net.Sockets;
 using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 using core;
 
@@ -282,8 +283,8 @@ namespace core
             this.isSorted = false;
             this.core = Core.getCore();
             EEGEvent ev = new EEGEvent();
-            // The ID follows the buffer size. Three buffered events give ID 4.
-            ev.ID = this.core.EegEvents.Count+1;
+            // The ID follows the highest ID in the buffer, so it stays unique after deletions.
+            ev.ID = this.core.EegEvents.Count == 0 ? 1 : this.core.EegEvents.Max(e => e.ID) + 1;
             // Requires an active montage with at least one signal. Its first signal is attached.
             ev.addSignal(this.core.activeMontage.getSignals()[0]);
             try
@@ -388,10 +389,10 @@ namespace core
         /// <returns></returns>
         private int CompareRecords(EventRecord a, EventRecord b)
         {
-            // The multiplier is -1 for Ascending and 1 for Descending. Every branch scales its
+            // The multiplier is 1 for Ascending and -1 for Descending. Every branch scales its
             // natural comparison by it.
             int compareResult = this.sortDirection ==
-                ListSortDirection.Descending ? 1 : -1;
+                ListSortDirection.Descending ? -1 : 1;
 
             if (a != null)
             {
