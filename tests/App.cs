@@ -32,6 +32,10 @@ namespace EEG.Tests
     {
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "eeg-tests-" + Guid.NewGuid().ToString("N"));
         public static EEG.BaseWindow Window;
+        /// <summary>
+        /// Exceptions that event handlers let out, which a running program would report.
+        /// </summary>
+        public static List<Exception> Errors = new List<Exception>();
 
         public static Core Core { get { return Core.getCore(); } }
 
@@ -39,6 +43,7 @@ namespace EEG.Tests
         {
             if (Window != null) return;
             Directory.CreateDirectory(Dir);
+            Application.ThreadException += (s, e) => Errors.Add(e.Exception);
             Window = new EEG.BaseWindow();
             Core.registerView(new DoctorModule());
             Core.registerView(new TechnicalModule());
@@ -119,6 +124,27 @@ namespace EEG.Tests
         {
             Start();
             Window.openFile(path);
+        }
+
+        /// <summary>
+        /// Sends a key press (or release) to a form as Windows Forms delivers it.
+        /// </summary>
+        public static void Key(Form f, Keys k, bool up = false)
+        {
+            typeof(Control).GetMethod(up ? "OnKeyUp" : "OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(f, new object[] { new KeyEventArgs(k) });
+        }
+
+        public static void Press(Form f, Keys k)
+        {
+            Key(f, k);
+            Key(f, k, true);
+        }
+
+        public static void Wheel(Control c, int delta)
+        {
+            typeof(Control).GetMethod("OnMouseWheel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.None, 0, 10, 10, delta) });
         }
 
         public static DoctorView Doctor()

@@ -238,8 +238,9 @@ namespace doctor_ui
         {
             EventColor ec = eventColorBox.SelectedItem as EventColor;
             if (ec == null) return;
-            new OpacitySetting(ec).ShowDialog(this);
-            repaintGraph();
+            OpacitySetting f = new OpacitySetting(ec);
+            f.FormClosed += (s, e) => repaintGraph();
+            f.Show(this);
         }
 
         public void eventShowDetails(object sender, EventArgs e)

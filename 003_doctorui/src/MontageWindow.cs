@@ -235,6 +235,8 @@ namespace doctor_ui
         /// </summary>
         private void TraceListTable_UserAddedRow(object sender, DataGridViewRowEventArgs e)
         {
+            // Mono's grid raises this while the window is built, before Load sets the montage.
+            if (montage == null) return;
             // Passes the row count minus one, which leaves out the grid's empty new-row line.
             montage.recountTraceIndexes(TraceListTable.Rows.Count - 1);
             this.formulaChanged = true;
@@ -362,7 +364,7 @@ namespace doctor_ui
         /// </summary>
         private void TraceListTable_UserDeletedRow(object sender, DataGridViewRowEventArgs e)
         {
-            if (TraceListTable.SelectedRows.Count > 1)
+            if (montage == null || TraceListTable.SelectedRows.Count > 1)
             {
 
             }
@@ -415,7 +417,7 @@ namespace doctor_ui
         private void FormulaTextBox_Validated(object sender, EventArgs e)
         {
             // The stored text is untrimmed, while the current text is compared trimmed.
-            if (!this.formulaTextboxText.Equals(this.FormulaTextBox.Text.Trim()))
+            if (this.formulaTextboxText != null && !this.formulaTextboxText.Equals(this.FormulaTextBox.Text.Trim()))
             {
                 this.formulaChanged = true;
             }
@@ -673,9 +675,9 @@ namespace doctor_ui
             DataGridView dataGridView = (DataGridView)sender;
             // Shows the formula of the newly current trace. Exceptions are only written to the
             // console, so the text box keeps its old text.
-            MontageSignal trace = (MontageSignal)bs.Current;
             try
             {
+                MontageSignal trace = (MontageSignal)bs.Current;
                 FormulaTextBox.Text = trace.getFormula();
             }
             catch (Exception ex)

@@ -262,9 +262,9 @@ namespace core
                 // run.
                 this.time_scale = 10.73f;
                 this.amplitudeControler.SetDefault();
-                // The setter returns early when no file has been loaded yet. A reload clamps
+                // Assigned through the field too, so a new file starts at 0 and is not clamped
                 // against the previous file's length.
-                this.time_offset = 0f;
+                this.time_offset_x = 0f;
                 EegEvents.Clear();
                 if (gdf != null)
                 {
