@@ -449,6 +449,8 @@ namespace doctor_ui
 
         private void montageLabelComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
+            // Mono raises this while an entry is removed, with no montage at the index.
+            if (montageLabelComboBox.SelectedIndex < 0 || montageLabelComboBox.SelectedIndex >= Settings.montage_list.Count) return;
             // Writes the copy edited so far back to the slot it was taken from before the combo
             // box moves to another montage. Any earlier edits therefore stay in the list even
             // without pressing Save.

@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using core;
+using doctor_ui;
+using Xunit;
+
+namespace EEG.Tests
+{
+    public class MontageTests
+    {
+        private static Core C { get { return App.Core; } }
+
+        private static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        [Fact]
+        public void MontageWithAMacroComputesAndShows()
+        {
+            App.Open(App.Sines("macro.gdf", 3, 10));
+            DoctorView dv = App.Doctor();
+            Montage m = new Montage("macro");
+            m.addMacro(new MacroFormula("avg", "( {s:Fp1} + {s:Fp2} ) / 2"));
+            m.addTrace(new MontageSignal(1, 60, "{m:avg} - {s:F3}", "avg-F3"));
+            Settings.addMontage(m);
+            dv.addMontagesToMenu();
+            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "macro").PerformClick();
+            Assert.Same(m, C.activeMontage);
+            Signal[] f = C.currentFile.getSignals();
+            for (int i = 0; i < 300; i += 11)
+                Assert.Equal((f[0].records[i] + f[1].records[i]) / 2 - f[2].records[i], C.getSignal(0).records[i], 3);
+        }
+
+        [Fact]
+        public void FormulaTestAcceptsNumbersAndKnownSignalsOnly()
+        {
+            App.Open(App.Sines("formulatest.gdf", 2, 5));
+            MontageFormula mf = new MontageFormula { montage = C.activeMontage };
+            mf.formula = "( {s:Fp1} + {s:Fp2} ) / 2.5";
+            Assert.True(mf.testFormula(true));
+            mf.formula = "{s:Fp1} + x";
+            Assert.False(mf.testFormula(true));
+            mf.formula = "{s:Cz} + 1";
+            Assert.False(mf.testFormula(true));
+        }
+
+        [Fact]
+        public void DeletingAMontageInTheEditorDeletesItsEvents()
+        {
+            App.Open(App.Sines("delete.gdf", 2, 10, new float[] { 1, 1, 1, 1 }));
+            DoctorView dv = App.Doctor();
+            Montage m = new Montage("other");
+            m.addTrace(new MontageSignal(1, 70, "{s:Fp1}", "Fp1"));
+            Settings.addMontage(m);
+            C.EegEvents.Add(new EEGEvent { ID = 2, Position = 3, Duration = 1, color = Settings.EVENT_COLOR(1), Note = "other::", montageId = m.id });
+            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
+            MontageWindow mw = dv.montageWindow;
+            Field<ComboBox>(mw, "montageLabelComboBox").SelectedIndex = 1;
+            Field<Button>(mw, "deleteMontageButton").PerformClick();
+            mw.Close();
+            Assert.DoesNotContain(m, Settings.montage_list);
+            Assert.Equal(new[] { 1 }, C.EegEvents.Select(e => e.ID));
+            Assert.Empty(App.Errors);
+        }
+
+        /// <summary>
+        /// 10 Hz and 50 Hz sines of amplitude 100 at 256 samples per second.
+        /// </summary>
+        private static double Clean(int k) { return 100 * Math.Sin(2 * Math.PI * 10 * k / 256.0); }
+
+        private static void AssertFiltered(string what)
+        {
+            Signal s = C.getSignal(0);
+            int from = (int)((C.time_offset + 2) * 256);
+            for (int k = from; k < from + 6 * 256; k += 37)
+                Assert.True(Math.Abs(s.records[k] - Clean(k)) < 8, what + ": sample " + k + " is " + s.records[k] + ", expected " + Clean(k));
+        }
+
+        [Fact]
+        public void NotchAndBandFiltersRemoveTheirFrequenciesAfterPaging()
+        {
+            App.Open(App.Write("filters.gdf", 120, new[] { new Channel { Label = "S", Type = 16, Spr = 256,
+                PhysMin = -1000, PhysMax = 1000, DigMin = -1000, DigMax = 1000,
+                Digital = k => Clean(k) + 100 * Math.Sin(2 * Math.PI * 50 * k / 256.0) } }));
+            DoctorView dv = App.Doctor();
+            dv.notch50.Checked = true;
+            AssertFiltered("notch");
+            App.Press(dv, Keys.End);
+            AssertFiltered("notch after End");
+            dv.notch50.Checked = false;
+            Assert.True(Math.Abs(C.getSignal(0).records[(int)((C.time_offset + 2) * 256) + 1] - Clean((int)((C.time_offset + 2) * 256) + 1)) > 8);
+            dv.lfBox.SelectedItem = "1";
+            dv.hfBox.SelectedItem = "30";
+            AssertFiltered("band");
+            App.Press(dv, Keys.Prior);
+            AssertFiltered("band after PgUp");
+        }
+    }
+}
