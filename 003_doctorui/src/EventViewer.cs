@@ -382,6 +382,8 @@ namespace doctor_ui
         {
             DataGridView dgv = (DataGridView)sender;
             core.EventRecord er = (core.EventRecord)bs.Current;
+            // Mono's grid never raises CurrentCellDirtyStateChanged, so an ended edit is applied here.
+            dataGridView1_CurrentCellDirtyStateChanged(sender, e);
         }
 
         private void dataGridView1_CellLeave(object sender, DataGridViewCellEventArgs e)

@@ -23,6 +23,11 @@ namespace core
         /// </summary>
         ListChangedEventArgs resetEvent = new ListChangedEventArgs(ListChangedType.Reset, -1);
         private bool isSorted = false;
+        /// <summary>
+        /// While ApplySort rebuilds the inner list, no change is raised: Mono's grid would take
+        /// its new-row line for a row the user added and add an event in the middle of the sort.
+        /// </summary>
+        private bool sorting = false;
         Core core;
 
         private PropertyDescriptor sortProperty;
@@ -125,7 +130,7 @@ namespace core
         /// </summary>
         protected virtual void OnListChanged(ListChangedEventArgs ev)
         {
-            if (this.onListChanged != null)
+            if (this.onListChanged != null && !sorting)
             {
                 try
                 {
@@ -366,8 +371,8 @@ namespace core
             this.sortProperty = property;
             this.sortDirection = direction;
 
-            // Clearing the inner list raises a Reset. Re-adding raises ItemAdded for each record
-            // in sorted order.
+            // The inner list is rebuilt in sorted order, then one Reset is raised.
+            sorting = true;
             base.List.Clear();
             // List.Sort is not stable, so equal keys may change relative order.
             this.List.Sort(this.CompareRecords);
@@ -376,6 +381,8 @@ namespace core
             {
                 base.List.Add(item);
             }
+            sorting = false;
+            this.OnListChanged(this.resetEvent);
             // Set after the loop, because each re-add clears isSorted in OnInsertComplete.
             this.isSorted = true;
 
