@@ -45,7 +45,11 @@ namespace EEG.Tests
         [Fact]
         public void GraphLaysTracesOutAndPicksThemAtTheirDrawnPlace()
         {
-            App.Open(App.Sines("graph.gdf", 3, 20));
+            // Fp1 lies on a large offset, which the drawn trace takes away
+            App.Open(App.Write("graph.gdf", 20, new[] {
+                new Channel { Label = "Fp1", PhysMin = 59000, PhysMax = 61000, Digital = k => Math.Round(500 * Math.Sin(k / 5.0)) },
+                new Channel { Label = "Fp2", Digital = k => Math.Round(500 * Math.Sin(k / 3.0)) },
+                new Channel { Label = "F3", Digital = k => Math.Round(500 * Math.Sin(k / 7.0)) } }));
             DoctorView dv = App.Doctor();
             GraphPanel gp = dv.graphPanel;
             Signal[] traces = C.getActiveSignals();
@@ -55,7 +59,7 @@ namespace EEG.Tests
             for (int i = 0; i < traces.Length; i++)
             {
                 // the drawn trace is centred on its axis
-                Assert.InRange(traces[i].records[100, true], -60, 60);
+                Assert.InRange(traces[i].records[100, true], -600, 600);
                 Assert.Equal(i, gp.signalAtXY(200, traces[i].osa));
             }
             dv.emc.doMouseMove(gl(dv), new MouseEventArgs(MouseButtons.None, 0, 200, traces[0].osa, 0));

@@ -76,6 +76,7 @@ namespace EEG.Tests
 
             Assert.True(C.LoadSettings(file, true));
             EventColor back = Settings.EVENT_COLORS.Single(x => x.ID == 7);
+            Assert.NotSame(ec, back);
             Assert.Equal(new object[] { "spike", "sp", 10f, 20f, 30f, 200f, true }, new object[] { back.Name, back.Label, back.r, back.g, back.b, back.opacity, back.isShown });
             Montage mb = Settings.montage_list.Single(x => x.Label == "bipolar");
             Assert.Equal(m.id, mb.id);
