@@ -131,6 +131,10 @@ namespace EEG.Tests
         /// </summary>
         public static void Key(Form f, Keys k, bool up = false)
         {
+            // a modifier key's KeyDown carries its own modifier bit, as Mono delivers it
+            if (!up && k == Keys.ShiftKey) k |= Keys.Shift;
+            if (!up && k == Keys.ControlKey) k |= Keys.Control;
+            if (!up && k == Keys.Menu) k |= Keys.Alt;
             typeof(Control).GetMethod(up ? "OnKeyUp" : "OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(f, new object[] { new KeyEventArgs(k) });
         }
