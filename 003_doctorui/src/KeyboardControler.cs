@@ -30,15 +30,16 @@ namespace doctor_ui
 
         /// <summary>
         /// Auto-repeat sends KeyDown again while a key is held. The pressedKeys list makes each
-        /// physical press act only once, until its KeyUp arrives.
+        /// physical press act only once, until its KeyUp arrives. Keys are kept by KeyCode: Mono's
+        /// KeyValue of a modifier key carries the modifier bit too (Shift gives 65552, not 16).
         /// </summary>
         private void graphKeyDown(Object sender, KeyEventArgs e) {
             // if the key is still presset don't fire new event
-            if (pressedKeys.Contains(e.KeyValue)) {
+            if (pressedKeys.Contains((int)e.KeyCode)) {
                 // do nothing
             } else {
-                pressedKeys.Add(e.KeyValue);
-                pressedKey = e.KeyValue;
+                pressedKeys.Add((int)e.KeyCode);
+                pressedKey = (int)e.KeyCode;
                 selectedSignal = graphPanel.signalAtXY(doctorView.emc.MousePosition);
                 graphPanel.repaintGraph();
                 if (e.KeyValue == 36) { // home
@@ -93,7 +94,7 @@ namespace doctor_ui
                     }
                     graphPanel.repaintGraph();
                 }
-                if (e.KeyValue == 18) {
+                if ((int)e.KeyCode == 18) {
                     // Suppresses Alt (key 18) so it does not switch focus to the form's menu.
                     e.SuppressKeyPress = true;
                 }             
