@@ -122,6 +122,21 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void ListShowsTheNoteOfAnEventDrawnWithTheMouse()
+        {
+            Open("drawn.gdf");
+            ShowList();
+            dv.eventsBox.Checked = true;
+            int y = C.getSignal(0).osa;
+            dv.emc.doMouseMove(this, new MouseEventArgs(MouseButtons.None, 0, 100, y, 0));
+            dv.emc.doMouseDown(this, new MouseEventArgs(MouseButtons.Left, 1, 100, y, 0));
+            dv.emc.doMouseMove(this, new MouseEventArgs(MouseButtons.Left, 0, 300, y, 0));
+            dv.emc.doMouseUp(this, new MouseEventArgs(MouseButtons.Left, 1, 300, y, 0));
+            Assert.Equal(4, grid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+            Assert.Equal("Full::", Row(3)[6]);
+        }
+
+        [Fact]
         public void NotesNameTheEventsMontageById()
         {
             string name = "byid";

@@ -66,6 +66,28 @@ namespace EEG.Tests
             Assert.Empty(App.Errors);
         }
 
+        [Fact]
+        public void FormulaEditedInTheEditorIsComputedWhenItCloses()
+        {
+            App.Open(App.Sines("edited.gdf", 2, 10));
+            DoctorView dv = App.Doctor();
+            Montage m = new Montage("bip");
+            m.addTrace(new MontageSignal(1, 80, "{s:Fp1} - {s:Fp2}", "d"));
+            Settings.addMontage(m);
+            dv.addMontagesToMenu();
+            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "bip").PerformClick();
+            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
+            MontageWindow mw = dv.montageWindow;
+            mw.montage.trace_list[0].setFormula("{s:Fp2} - {s:Fp1}");
+            mw.formulaChanged = true;
+            Field<Button>(mw, "SaveButton").PerformClick();
+            mw.Close();
+            Signal[] f = C.currentFile.getSignals();
+            Assert.Equal("bip", C.activeMontage.Label);
+            Assert.Equal(f[1].records[33] - f[0].records[33], C.getSignal(0).records[33], 3);
+            Assert.Empty(App.Errors);
+        }
+
         /// <summary>
         /// 10 Hz and 50 Hz sines of amplitude 100 at 256 samples per second.
         /// </summary>
