@@ -90,6 +90,23 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void ShiftClickWorksOnTracesBeyondTheRecordingsChannels()
+        {
+            Montage m = new Montage("five");
+            string[] f = { "Fp1", "Fp2", "F3", "Fp1", "Fp2" };
+            for (int i = 0; i < 5; i++) m.addTrace(new MontageSignal(i + 1, 100 + i, "{s:" + f[i] + "}", f[i]));
+            Settings.addMontage(m);
+            dv.addMontagesToMenu();
+            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "five").PerformClick();
+            App.Key(dv, Keys.ShiftKey);
+            Mouse("move", MouseButtons.None, 10, 4);
+            Mouse("down", MouseButtons.Left, 10, 4);
+            Mouse("up", MouseButtons.Left, 10, 4);
+            App.Key(dv, Keys.ShiftKey, true);
+            Assert.Equal(new[] { 4 }, Traces(Added()));
+        }
+
+        [Fact]
         public void QuickModeAddsWithLeftAndDeletesWithRight()
         {
             dv.quickEventManagementCheckBox.Checked = true;
