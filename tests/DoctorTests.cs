@@ -40,6 +40,14 @@ namespace EEG.Tests
             App.Key(dv, Keys.ShiftKey, true);
             Assert.True(C.amplitudeControler.Current < amp);
             Assert.Contains(C.amplitudeControler.Current.ToString(), dv.amplitudeLabel.Text);
+
+            // Ctrl+wheel scales the trace under the pointer, the first one too
+            dv.emc.doMouseMove(gl, new MouseEventArgs(MouseButtons.None, 0, 100, C.getSignal(0).osa, 0));
+            App.Key(dv, Keys.ControlKey);
+            App.Wheel(gl, 120);
+            App.Key(dv, Keys.ControlKey, true);
+            Assert.Equal(1.5f, C.getSignal(0).ampScale);
+            Assert.Equal(1f, C.getSignal(1).ampScale);
         }
 
         [Fact]

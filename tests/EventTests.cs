@@ -137,6 +137,23 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void ShiftMiddleDragMovesTheEventToAnotherTrace()
+        {
+            EEGEvent e = new EEGEvent { ID = 1, Position = 4, Duration = 2, color = Settings.EVENT_COLOR(1), montageId = C.activeMontage.id, Note = "Full::2::" };
+            e.addSignal(C.getSignal(1));
+            C.EegEvents.Add(e);
+            Mouse("move", MouseButtons.None, 5, 1);
+            App.Key(dv, Keys.ShiftKey);
+            Mouse("down", MouseButtons.Middle, 5, 1);
+            Mouse("move", MouseButtons.Middle, 5, 1);
+            Mouse("move", MouseButtons.Middle, 5, 2);
+            Mouse("up", MouseButtons.Middle, 5, 2);
+            App.Key(dv, Keys.ShiftKey, true);
+            Assert.Equal(new[] { 2 }, Traces(e));
+            Assert.Equal(4, e.Position, 3);
+        }
+
+        [Fact]
         public void HiddenAndOtherMontagesEventsAreNotPicked()
         {
             EventColor hidden = new EventColor(1, 2, 3) { ID = 77, isShown = false };

@@ -54,6 +54,13 @@ namespace EEG.Tests
             Assert.True(((TechnicalModule)C.getView("Technical View")).view.Visible);
             Assert.Equal("Full", C.activeMontage.Label);
             Assert.Equal(new[] { "Fp1", "Fp2" }, C.getActiveSignals().Select(s => s.label));
+
+            // the user closes both views, then opens another recording
+            ((doctor_ui.DoctorModule)C.getView("Doctor view")).view.Close();
+            ((TechnicalModule)C.getView("Technical View")).view.Close();
+            App.Open(App.Sines("program2.gdf", 3, 10));
+            Assert.Equal(3, C.getActiveSignals().Length);
+            Assert.Empty(App.Errors);
         }
     }
 }
