@@ -79,9 +79,9 @@ namespace core
             List<Signal> moved = new List<Signal>();
             foreach (Signal s in signals)
             {
-                int i = Array.IndexOf(traces, s) + delta;
-                if (i - delta < 0 || i < 0 || i >= traces.Length) return;
-                moved.Add(traces[i]);
+                int i = Array.IndexOf(traces, s);
+                if (i < 0 || i + delta < 0 || i + delta >= traces.Length) return;
+                moved.Add(traces[i + delta]);
             }
             signals = moved;
             if (startSignal >= 0) startSignal += delta;
