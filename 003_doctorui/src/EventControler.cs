@@ -271,6 +271,11 @@ namespace doctor_ui
                 {
                     core.EegEvents.Remove(current_event);
                 }
+                DoctorView view = ((DoctorModule)core.getView(Properties.Settings.Default.viewName)).view;
+                if (view.eventViewer != null)
+                {
+                    view.eventViewer.InitializeList();
+                }
                 #region Id
                 // Note becomes montage label, separator, first trace ID and, for several signals,
                 // " - " and the last trace ID, then a separator and the user's text, which is kept.
@@ -291,11 +296,6 @@ namespace doctor_ui
                 }
                 current_event.Note += text;
                 #endregion
-                DoctorView view = ((DoctorModule)core.getView(Properties.Settings.Default.viewName)).view;
-                if (view.eventViewer != null)
-                {
-                    view.eventViewer.InitializeList();
-                }
             }
             if (isDebugging)
             {
