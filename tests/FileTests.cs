@@ -45,6 +45,23 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void EventInfoRecordsAfterAnUnmatchedOneKeepTheirNotesAndChannels()
+        {
+            App.Open(App.Sines("unmatched.gdf", 3, 10));
+            Add(1, 1, 1, 1, 0, "Full::1::first");
+            Add(2, 3, 1, 1, 2, "Full::3::second");
+            string path = Path.Combine(App.Dir, "unmatched2.gdf");
+            C.currentFile.saveFile(path);
+            // the recording's table now places the first event elsewhere than its .eventinfo
+            byte[] b = File.ReadAllBytes(path);
+            BitConverter.GetBytes(5u * 64).CopyTo(b, b.Length - (8 + 16 * 2) + 8);
+            File.WriteAllBytes(path, b);
+            App.Open(path);
+            EEGEvent second = C.EegEvents.Single(e => e.Position == 3);
+            Assert.Equal("3|1|1|2|Full::3::second|True", Describe(second));
+        }
+
+        [Fact]
         public void EventsOfARecordingWithoutEventTableSurviveSave()
         {
             string path = App.Sines("notable.gdf", 2, 10);
