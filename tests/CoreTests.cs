@@ -26,6 +26,17 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void OpeningAnotherRecordingClosesTheSignalStreams()
+        {
+            App.Open(App.Sines("first.gdf", 2, 5));
+            Signal old = App.Core.currentFile.getSignals()[0];
+            App.Open(App.Sines("second.gdf", 2, 5));
+            Assert.False(old.records.fileStream.CanRead);
+            Assert.False(old.origRecord.records.fileStream.CanRead);
+            Assert.False(old.fftRecord.records.fileStream.CanRead);
+        }
+
+        [Fact]
         public void MontageFormulaComputesThroughTheRuntimeCompiler()
         {
             App.Open(App.Sines("formula.gdf"));
