@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using core;
@@ -149,6 +150,16 @@ namespace EEG.Tests
         {
             typeof(Control).GetMethod("OnMouseWheel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.None, 0, 10, 10, delta) });
+        }
+
+        /// <summary>
+        /// Adds a montage and chooses it from the doctor view's Montage menu.
+        /// </summary>
+        public static void Choose(DoctorView dv, Montage m)
+        {
+            Settings.addMontage(m);
+            dv.addMontagesToMenu();
+            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == m.Label).PerformClick();
         }
 
         public static DoctorView Doctor()

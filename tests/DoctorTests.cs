@@ -84,10 +84,7 @@ namespace EEG.Tests
             DoctorView dv = App.Doctor();
             Montage m = new Montage("bipolar");
             m.addTrace(new MontageSignal(1, 40, "{s:Fp1} - {s:Fp2}", "Fp1-Fp2"));
-            Settings.addMontage(m);
-            dv.addMontagesToMenu();
-            ToolStripMenuItem item = dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Text == "bipolar");
-            item.PerformClick();
+            App.Choose(dv, m);
             Assert.Same(m, C.activeMontage);
             Signal[] f = C.currentFile.getSignals();
             Assert.Equal(f[0].records[77] - f[1].records[77], C.getSignal(0).records[77], 3);

@@ -34,6 +34,17 @@ namespace EEG.Tests
             if (what == "up") dv.emc.doMouseUp(this, e);
         }
 
+        /// <summary>
+        /// An event of the active montage from 4 s to 6 s.
+        /// </summary>
+        private EEGEvent Put(int trace, string note, EventColor type = null)
+        {
+            EEGEvent e = new EEGEvent { ID = 1, Position = 4, Duration = 2, color = type ?? Settings.EVENT_COLOR(1), montageId = C.activeMontage.id, Note = note };
+            if (trace >= 0) e.addSignal(C.getSignal(trace));
+            C.EegEvents.Add(e);
+            return e;
+        }
+
         private EEGEvent Added()
         {
             return C.EegEvents.Last();
@@ -95,9 +106,7 @@ namespace EEG.Tests
             Montage m = new Montage("five");
             string[] f = { "Fp1", "Fp2", "F3", "Fp1", "Fp2" };
             for (int i = 0; i < 5; i++) m.addTrace(new MontageSignal(i + 1, 100 + i, "{s:" + f[i] + "}", f[i]));
-            Settings.addMontage(m);
-            dv.addMontagesToMenu();
-            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "five").PerformClick();
+            App.Choose(dv, m);
             App.Key(dv, Keys.ShiftKey);
             Mouse("move", MouseButtons.None, 10, 4);
             Mouse("down", MouseButtons.Left, 10, 4);
@@ -123,9 +132,7 @@ namespace EEG.Tests
         [Fact]
         public void MiddleDragMovesTheEventOfTheFirstTraceAndKeepsItsText()
         {
-            EEGEvent e = new EEGEvent { ID = 1, Position = 4, Duration = 2, color = Settings.EVENT_COLOR(1), montageId = C.activeMontage.id, Note = "Full::1::my text" };
-            e.addSignal(C.getSignal(0));
-            C.EegEvents.Add(e);
+            EEGEvent e = Put(0, "Full::1::my text");
             Mouse("move", MouseButtons.None, 5, 0);
             Mouse("down", MouseButtons.Middle, 5, 0);
             Mouse("move", MouseButtons.Middle, 6, 0);
@@ -139,9 +146,7 @@ namespace EEG.Tests
         [Fact]
         public void ShiftMiddleDragMovesTheEventToAnotherTrace()
         {
-            EEGEvent e = new EEGEvent { ID = 1, Position = 4, Duration = 2, color = Settings.EVENT_COLOR(1), montageId = C.activeMontage.id, Note = "Full::2::" };
-            e.addSignal(C.getSignal(1));
-            C.EegEvents.Add(e);
+            EEGEvent e = Put(1, "Full::2::");
             Mouse("move", MouseButtons.None, 5, 1);
             App.Key(dv, Keys.ShiftKey);
             Mouse("down", MouseButtons.Middle, 5, 1);
@@ -157,8 +162,7 @@ namespace EEG.Tests
         public void HiddenAndOtherMontagesEventsAreNotPicked()
         {
             EventColor hidden = new EventColor(1, 2, 3) { ID = 77, isShown = false };
-            EEGEvent e = new EEGEvent { ID = 1, Position = 4, Duration = 2, color = hidden, montageId = C.activeMontage.id, Note = "Full::" };
-            C.EegEvents.Add(e);
+            EEGEvent e = Put(-1, "Full::", hidden);
             Mouse("move", MouseButtons.None, 5, 0);
             App.Press(dv, Keys.Delete);
             Assert.Contains(e, C.EegEvents);
@@ -176,9 +180,7 @@ namespace EEG.Tests
         [Fact]
         public void EventMenuEditsTheNoteShowsDetailsAndDeletes()
         {
-            EEGEvent e = new EEGEvent { ID = 1, Position = 4, Duration = 2, color = Settings.EVENT_COLOR(1), montageId = C.activeMontage.id, Note = "Full::1::old" };
-            e.addSignal(C.getSignal(0));
-            C.EegEvents.Add(e);
+            EEGEvent e = Put(0, "Full::1::old");
             Mouse("move", MouseButtons.None, 5, 0);
             string shown = null;
             Timer t = new Timer { Interval = 200 };

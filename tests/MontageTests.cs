@@ -25,9 +25,7 @@ namespace EEG.Tests
             Montage m = new Montage("macro");
             m.addMacro(new MacroFormula("avg", "( {s:Fp1} + {s:Fp2} ) / 2"));
             m.addTrace(new MontageSignal(1, 60, "{m:avg} - {s:F3}", "avg-F3"));
-            Settings.addMontage(m);
-            dv.addMontagesToMenu();
-            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "macro").PerformClick();
+            App.Choose(dv, m);
             Assert.Same(m, C.activeMontage);
             Signal[] f = C.currentFile.getSignals();
             for (int i = 0; i < 300; i += 11)
@@ -73,9 +71,7 @@ namespace EEG.Tests
             DoctorView dv = App.Doctor();
             Montage m = new Montage("bip");
             m.addTrace(new MontageSignal(1, 80, "{s:Fp1} - {s:Fp2}", "d"));
-            Settings.addMontage(m);
-            dv.addMontagesToMenu();
-            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "bip").PerformClick();
+            App.Choose(dv, m);
             ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
             MontageWindow mw = dv.montageWindow;
             mw.montage.trace_list[0].setFormula("{s:Fp2} - {s:Fp1}");
