@@ -173,20 +173,25 @@ namespace core
         {
             get
             {
-                if (median == null) recalculateMeadian();
+                if (median == null)
+                {
+                    SignalRecords r = records;
+                    int n = r == null ? 0 : r.Length;
+                    float[] values = new float[n];
+                    for (int i = 0; i < n; i++) values[i] = r[i];
+                    Array.Sort(values);
+                    median = n == 0 ? 0 : -values[n / 2];
+                }
                 return median.Value;
             }
         }
 
+        /// <summary>
+        /// The median is computed again when it is next read.
+        /// </summary>
         public void recalculateMeadian()
         {
-            SignalRecords r = records;
-            int n = r == null ? 0 : r.Length;
-            if (n == 0) { median = 0; return; }
-            float[] values = new float[n];
-            for (int i = 0; i < n; i++) values[i] = r[i];
-            Array.Sort(values);
-            median = -values[n / 2];
+            median = null;
         }
 
         private static ModularSignal combine(Signal a, float ca, Signal b, float cb)
