@@ -57,6 +57,8 @@ namespace doctor_ui
             toolbar.AutoSize = true;
             eventColorBox.DropDownStyle = ComboBoxStyle.DropDownList;
             eventColorBox.DisplayMember = "Name";
+            eventColorBox.FormattingEnabled = true;
+            eventColorBox.Format += (s, e) => { EventColor c = (EventColor)e.ListItem; if (string.IsNullOrEmpty(c.Name)) e.Value = "type " + c.ID; };
             hfBox.DropDownStyle = lfBox.DropDownStyle = ComboBoxStyle.DropDownList;
             hfBox.Items.AddRange(FilterFreqManager.Instance().GetName(FilterFreqManager.FREQ_TYPE_HF));
             lfBox.Items.AddRange(FilterFreqManager.Instance().GetName(FilterFreqManager.FREQ_TYPE_LF));
