@@ -45,6 +45,20 @@ namespace EEG.Tests
             if (Window != null) return;
             Directory.CreateDirectory(Dir);
             Application.ThreadException += (s, e) => Errors.Add(e.Exception);
+            // A dialog that nobody answers (e.g. a formula that failed to compile) would block the
+            // run: one still open after two ticks is closed and counted as an error.
+            List<Form> seen = new List<Form>();
+            Timer watchdog = new Timer { Interval = 3000 };
+            watchdog.Tick += (s, e) =>
+            {
+                foreach (Form f in seen.Where(f => !f.IsDisposed && f.Visible))
+                {
+                    Errors.Add(new Exception("dialog left open: " + f.Text));
+                    f.Close();
+                }
+                seen = Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList();
+            };
+            watchdog.Start();
             Window = new EEG.BaseWindow();
             Core.registerView(new DoctorModule());
             Core.registerView(new TechnicalModule());
