@@ -84,6 +84,58 @@ namespace EEG.Tests
             Assert.Empty(App.Errors);
         }
 
+        [Fact]
+        public void MacroMadeInTheEditorFeedsAnEditedTrace()
+        {
+            App.Open(App.Sines("editormacro.gdf", 2, 10));
+            DoctorView dv = App.Doctor();
+            Montage m = new Montage("bip");
+            m.addTrace(new MontageSignal(1, 90, "{s:Fp1}", "t"));
+            App.Choose(dv, m);
+            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
+            MontageWindow mw = dv.montageWindow;
+            Field<Button>(mw, "NewMacroButton").PerformClick();
+            MacrosDefinitionForm md = Application.OpenForms.OfType<MacrosDefinitionForm>().Single();
+            Field<TextBox>(md, "MacroNameTextBox").Text = "avg";
+            Field<TextBox>(md, "FormulaTextBox").Text = "( {s:Fp1} + {s:Fp2} ) / 2";
+            Field<Button>(md, "OkButton").PerformClick();
+            Assert.Equal("avg", mw.montage.macro_list.Single().Name);
+            mw.montage.trace_list[0].setFormula("{m:avg}");
+            mw.formulaChanged = true;
+            Field<Button>(mw, "SaveButton").PerformClick();
+            mw.Close();
+            Signal[] f = C.currentFile.getSignals();
+            Assert.Equal((f[0].records[21] + f[1].records[21]) / 2, C.getSignal(0).records[21], 3);
+            Assert.Empty(App.Errors);
+        }
+
+        [Fact]
+        public void SaveAsInTheEditorAddsAMontageThatTheMenuShows()
+        {
+            App.Open(App.Sines("saveas.gdf", 2, 10));
+            DoctorView dv = App.Doctor();
+            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
+            MontageWindow mw = dv.montageWindow;
+            Timer t = new Timer { Interval = 200 };
+            t.Tick += (s, a) =>
+            {
+                NewMontageWindow nw = Application.OpenForms.OfType<NewMontageWindow>().FirstOrDefault();
+                if (nw == null) return;
+                t.Stop();
+                Field<TextBox>(nw, "newMacroNameTextBox").Text = "copy";
+                Field<Button>(nw, "okButton").PerformClick();
+            };
+            t.Start();
+            Field<Button>(mw, "saveMontageAsButton").PerformClick();
+            mw.Close();
+            Montage copy = Settings.montage_list.Single(m => m.Label == "copy");
+            Assert.Equal(new[] { "Fp1", "Fp2" }, copy.trace_list.Select(ms => ms.label));
+            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "copy").PerformClick();
+            Assert.Same(copy, C.activeMontage);
+            Assert.Equal(C.currentFile.getSignals()[1].records[9], C.getSignal(1).records[9], 3);
+            Assert.Empty(App.Errors);
+        }
+
         /// <summary>
         /// 10 Hz and 50 Hz sines of amplitude 100 at 256 samples per second.
         /// </summary>
