@@ -17,6 +17,26 @@ namespace EEG.Tests
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
+        /// <summary>
+        /// Opens the montage editor from the doctor view's Windows menu.
+        /// </summary>
+        private static MontageWindow Editor(DoctorView dv)
+        {
+            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
+            return dv.montageWindow;
+        }
+
+        /// <summary>
+        /// Gives the first trace a new formula as the formula box does, saves and closes the editor.
+        /// </summary>
+        private static void SaveFormula(MontageWindow mw, string formula)
+        {
+            mw.montage.trace_list[0].setFormula(formula);
+            mw.formulaChanged = true;
+            Field<Button>(mw, "SaveButton").PerformClick();
+            mw.Close();
+        }
+
         [Fact]
         public void MontageWithAMacroComputesAndShows()
         {
@@ -54,8 +74,7 @@ namespace EEG.Tests
             m.addTrace(new MontageSignal(1, 70, "{s:Fp1}", "Fp1"));
             Settings.addMontage(m);
             C.EegEvents.Add(new EEGEvent { ID = 2, Position = 3, Duration = 1, color = Settings.EVENT_COLOR(1), Note = "other::", montageId = m.id });
-            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
-            MontageWindow mw = dv.montageWindow;
+            MontageWindow mw = Editor(dv);
             Field<ComboBox>(mw, "montageLabelComboBox").SelectedIndex = 1;
             Field<Button>(mw, "deleteMontageButton").PerformClick();
             mw.Close();
@@ -72,12 +91,8 @@ namespace EEG.Tests
             Montage m = new Montage("bip");
             m.addTrace(new MontageSignal(1, 80, "{s:Fp1} - {s:Fp2}", "d"));
             App.Choose(dv, m);
-            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
-            MontageWindow mw = dv.montageWindow;
-            mw.montage.trace_list[0].setFormula("{s:Fp2} - {s:Fp1}");
-            mw.formulaChanged = true;
-            Field<Button>(mw, "SaveButton").PerformClick();
-            mw.Close();
+            MontageWindow mw = Editor(dv);
+            SaveFormula(mw, "{s:Fp2} - {s:Fp1}");
             Signal[] f = C.currentFile.getSignals();
             Assert.Equal("bip", C.activeMontage.Label);
             Assert.Equal(f[1].records[33] - f[0].records[33], C.getSignal(0).records[33], 3);
@@ -92,18 +107,14 @@ namespace EEG.Tests
             Montage m = new Montage("bip");
             m.addTrace(new MontageSignal(1, 90, "{s:Fp1}", "t"));
             App.Choose(dv, m);
-            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
-            MontageWindow mw = dv.montageWindow;
+            MontageWindow mw = Editor(dv);
             Field<Button>(mw, "NewMacroButton").PerformClick();
             MacrosDefinitionForm md = Application.OpenForms.OfType<MacrosDefinitionForm>().Single();
             Field<TextBox>(md, "MacroNameTextBox").Text = "avg";
             Field<TextBox>(md, "FormulaTextBox").Text = "( {s:Fp1} + {s:Fp2} ) / 2";
             Field<Button>(md, "OkButton").PerformClick();
             Assert.Equal("avg", mw.montage.macro_list.Single().Name);
-            mw.montage.trace_list[0].setFormula("{m:avg}");
-            mw.formulaChanged = true;
-            Field<Button>(mw, "SaveButton").PerformClick();
-            mw.Close();
+            SaveFormula(mw, "{m:avg}");
             Signal[] f = C.currentFile.getSignals();
             Assert.Equal((f[0].records[21] + f[1].records[21]) / 2, C.getSignal(0).records[21], 3);
             Assert.Empty(App.Errors);
@@ -114,8 +125,7 @@ namespace EEG.Tests
         {
             App.Open(App.Sines("saveas.gdf", 2, 10));
             DoctorView dv = App.Doctor();
-            ((ToolStripMenuItem)dv.MainMenuStrip.Items[1]).DropDownItems[0].PerformClick();
-            MontageWindow mw = dv.montageWindow;
+            MontageWindow mw = Editor(dv);
             Timer t = new Timer { Interval = 200 };
             t.Tick += (s, a) =>
             {
