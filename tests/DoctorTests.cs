@@ -75,6 +75,30 @@ namespace EEG.Tests
             Assert.Equal(traces[0].records[gp.recordAtXY(traces[0], 200)] + " uV", dv.amplabel.Text);
         }
 
+        [Fact]
+        public void HighPassKeepsATraceWithAnOffsetOnItsAxis()
+        {
+            // C3: 100 uV plus a small sawtooth
+            App.Open(App.Write("offset.gdf", 60, new[] { new Channel { Label = "C3", Spr = 256, Digital = k => 1000 + 50 * (k % 256) / 256 } }));
+            DoctorView dv = App.Doctor();
+            Signal c3 = C.getSignal(0);
+            float before = c3.records[300, true];
+            Action<string> centred = what =>
+            {
+                // the first second after the start of the recording holds the filter's transient
+                int from = (int)((C.time_offset + 1) * 256);
+                for (int k = from; k < from + (C.timeScale - 1) * 256; k += 29)
+                    Assert.True(Math.Abs(c3.records[k, true]) < 20, what + ": sample " + k + " drawn at " + c3.records[k, true]);
+            };
+            dv.lfBox.SelectedItem = "5";
+            centred("LF 5");
+            App.Press(dv, Keys.Next);
+            centred("LF 5 after PgDn");
+            App.Press(dv, Keys.Home);
+            dv.lfBox.SelectedIndex = 0;
+            Assert.Equal(before, c3.records[300, true], 3);
+        }
+
         private static Control gl(DoctorView dv) { return dv.graphPanel.OpenGLControl; }
 
         [Fact]

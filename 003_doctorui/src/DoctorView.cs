@@ -179,6 +179,14 @@ namespace doctor_ui
                 ft.time_offset = core.time_offset;
                 ft.timeScale = core.timeScale;
                 ft.applyFilterComplete(this, null);
+                // A filter may remove a trace's offset: the traces are centred again, on the shown
+                // samples while filtered and on the whole signal, as before, once the filter is off.
+                if (!filtering) graphPanel.createNewView();
+                else foreach (Signal s in core.getActiveSignals())
+                {
+                    int from = (int)(Math.Max(0, core.time_offset) * s.SamplesPerRecord);
+                    s.records.CorrectPoint = (int)s.MedianOf(from, Math.Min(s.records.Length, from + (int)(core.timeScale * s.SamplesPerRecord)));
+                }
             }
             filtered = filtering;
             repaintGraph();

@@ -173,17 +173,22 @@ namespace core
         {
             get
             {
-                if (median == null)
-                {
-                    SignalRecords r = records;
-                    int n = r == null ? 0 : r.Length;
-                    float[] values = new float[n];
-                    for (int i = 0; i < n; i++) values[i] = r[i];
-                    Array.Sort(values);
-                    median = n == 0 ? 0 : -values[n / 2];
-                }
+                if (median == null) median = MedianOf(0, records == null ? 0 : records.Length);
                 return median.Value;
             }
+        }
+
+        /// <summary>
+        /// The same correction for the samples from..to-1 alone, e.g. the shown part of a
+        /// filtered trace.
+        /// </summary>
+        public double MedianOf(int from, int to)
+        {
+            int n = Math.Max(0, to - from);
+            float[] values = new float[n];
+            for (int i = 0; i < n; i++) values[i] = records[from + i];
+            Array.Sort(values);
+            return n == 0 ? 0 : -values[n / 2];
         }
 
         /// <summary>
