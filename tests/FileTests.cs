@@ -45,6 +45,17 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void SavedTableNamesTheRecordingsOwnChannels()
+        {
+            App.Open(App.Sines("channels.gdf", 3, 10, new float[] { 1, 0.5f, 1, 1 }, new float[] { 2, 0.5f, 1, 3 }));
+            string copy = Path.Combine(App.Dir, "channels copy.gdf");
+            C.currentFile.saveFile(copy);
+            File.Delete(Path.ChangeExtension(copy, ".eventinfo"));
+            App.Open(copy);
+            Assert.Equal(new[] { "1|0.5|1|0||True", "2|0.5|1|2||True" }, C.EegEvents.Select(Describe).ToArray());
+        }
+
+        [Fact]
         public void EventInfoRecordsAfterAnUnmatchedOneKeepTheirNotesAndChannels()
         {
             App.Open(App.Sines("unmatched.gdf", 3, 10));
@@ -104,15 +115,32 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void LoadedSettingsReachTheOpenDoctorView()
+        {
+            App.Open(App.Sines("loaded.gdf", 2, 5, new float[] { 1, 0.5f, 257, 1 }));
+            doctor_ui.DoctorView dv = App.Doctor();
+            string file = Path.Combine(App.Dir, "loaded.stgs");
+            File.WriteAllText(file, "<settings><eventType id='257' name='Spike' label='S' r='0' g='0' b='255' opacity='80' shown='true' />"
+                + "<montage id='77' label='Bipolar'><trace traceID='1' id='90' label='Fp1-Fp2' formula='{s:Fp1} - {s:Fp2}' color='-65536' /></montage></settings>");
+            // as File > Load personal Settings does
+            C.LoadSettings(file, true);
+            C.updateViews(false);
+            Assert.Equal(new[] { "Full", "Bipolar" }, dv.MontageStripMenuItem.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Select(i => i.Text));
+            Assert.Same(Settings.EVENT_COLORS.Single(c => c.ID == 257), C.EegEvents.Single().color);
+            Assert.Equal("Spike", C.EegEvents.Single().color.Name);
+        }
+
+        [Fact]
         public void CsvExportListsTheEvents()
         {
             App.Open(App.Sines("csv.gdf", 2, 5, new float[] { 1, 0.5f, 3, 1 }, new float[] { 2, 1, 3, 0 }));
+            C.EegEvents[1].Note = "second; \"note\"";
             string csv = Path.Combine(App.Dir, "events.csv");
             new ExportCSV(csv).Export();
             string[] lines = File.ReadAllLines(csv);
             Assert.Equal(3, lines.Length);
             Assert.Equal(new[] { "1", "3", "undefined 3", "", "00:00:01:00", "00:00:00:500", "", "Fp1", "1" }, lines[1].Split(';'));
-            Assert.Equal("all", lines[2].Split(';')[8]);
+            Assert.EndsWith(";\"second; \"\"note\"\"\";all;all", lines[2]);
         }
     }
 }

@@ -122,6 +122,8 @@ namespace doctor_ui
         public void update(bool osy = false)
         {
             if (graphPanel == null) return;
+            // the montage list may have changed under the view, e.g. by File > Load personal Settings
+            if (!Settings.montage_list.Contains(core.activeMontage) || !Settings.montage_list.Select(mo => mo.Label).SequenceEqual(MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text))) addMontagesToMenu();
             fillEventColors();
             updateManager();
             graphPanel.repaintGraph(osy);

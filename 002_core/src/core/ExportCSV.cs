@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace core
 {
@@ -24,10 +25,19 @@ namespace core
                 foreach (EEGEvent e in core.EegEvents)
                 {
                     EEGEventDetail d = new EEGEventDetail(e);
-                    sw.WriteLine(String.Join(";", new object[] { e.ID, d.typID, d.Name, d.typLabel, d.Position, d.Duration, d.Note, d.ChannelsNames, d.ChannelsIds }));
+                    sw.WriteLine(String.Join(";", new object[] { e.ID, d.typID, d.Name, d.typLabel, d.Position, d.Duration, d.Note, d.ChannelsNames, d.ChannelsIds }.Select(field)));
                 }
             }
             core.addToHistory(core.EegEvents.Count + " events exported to " + fileName);
+        }
+
+        /// <summary>
+        /// A field holding ';' or '"' is quoted, its quotes doubled, so it stays one field.
+        /// </summary>
+        private static string field(object o)
+        {
+            string s = Convert.ToString(o);
+            return s.IndexOfAny(new[] { ';', '"' }) < 0 ? s : "\"" + s.Replace("\"", "\"\"") + "\"";
         }
     }
 }

@@ -449,7 +449,8 @@ namespace core
                 int typ = e.color.ID;
                 int trace = 0;
                 int pos = (int)Math.Round(e.Position * SampleRate);
-                if (e.Signals.Length == 1) trace = e.Signals[0].ID;
+                // a trace's signal is composed of the recording's channels: the first one is written
+                if (e.Signals.Length == 1) trace = e.Signals[0] is ModularSignal ? ((ModularSignal)e.Signals[0]).getIDs().FirstOrDefault() : e.Signals[0].ID;
                 if (e.Signals.Length > 1) Console.WriteLine("detekovan event s vice kanaly");
                 int dur = (int)Math.Round(e.Duration * SampleRate);
                 Byte[] Output4 = new Byte[4];

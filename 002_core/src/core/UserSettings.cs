@@ -44,6 +44,8 @@ namespace core
                 ec.isShown = (bool)t.Attribute("shown");
                 Settings.addColor(ec);
             }
+            // the events take the loaded types of their IDs
+            foreach (EEGEvent e in Core.getCore().EegEvents) e.color = Settings.EVENT_COLOR(e.color.ID);
             foreach (XElement m in root.Elements("montage"))
             {
                 string label = (string)m.Attribute("label");
