@@ -63,6 +63,12 @@ namespace EEG.Tests
             Assert.False(mf.testFormula(true));
             mf.formula = "{s:Cz} + 1";
             Assert.False(mf.testFormula(true));
+            // a trace added in the grid has no formula yet: saving refuses it
+            Montage m = new Montage("new");
+            m.addTrace(new MontageSignal());
+            string msg;
+            Assert.False(m.performTest(out msg));
+            Assert.StartsWith("Trace 0 - formula: ", msg);
         }
 
         [Fact]
@@ -136,13 +142,21 @@ namespace EEG.Tests
                 Field<Button>(nw, "okButton").PerformClick();
             };
             t.Start();
+            // an edited formula, as the formula box gives it to the current trace
+            mw.montage.trace_list[1].setFormula("{s:Fp1} - {s:Fp2}");
             Field<Button>(mw, "saveMontageAsButton").PerformClick();
             mw.Close();
             Montage copy = Settings.montage_list.Single(m => m.Label == "copy");
             Assert.Equal(new[] { "Fp1", "Fp2" }, copy.trace_list.Select(ms => ms.label));
-            dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "copy").PerformClick();
-            Assert.Same(copy, C.activeMontage);
-            Assert.Equal(C.currentFile.getSignals()[1].records[9], C.getSignal(1).records[9], 3);
+            Signal[] f = C.currentFile.getSignals();
+            // the copy and the edited montage both draw the new formula
+            foreach (string label in new[] { "copy", "Full" })
+            {
+                dv.MontageStripMenuItem.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == label).PerformClick();
+                Assert.Equal(label, C.activeMontage.Label);
+                Assert.Equal(f[0].records[9] - f[1].records[9], C.getSignal(1).records[9], 3);
+                Assert.Equal(f[0].records[9], C.getSignal(0).records[9], 3);
+            }
             Assert.Empty(App.Errors);
         }
 

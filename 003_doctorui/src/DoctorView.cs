@@ -224,7 +224,7 @@ namespace doctor_ui
 
         private void activateMontage(Montage mo, bool compute)
         {
-            if (compute || mo.trace_list.Exists(t => t.signal == null)) mo.computeSignals();
+            if (compute || mo.trace_list.Exists(t => t.signal == null || t.needCompute)) mo.computeSignals();
             mo.updateMontageLabels();
             core.activeMontage = mo;
             Montage.AssignEvents();

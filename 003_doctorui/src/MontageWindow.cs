@@ -715,6 +715,7 @@ namespace doctor_ui
                 mSignal = new MontageSignal(item.traceID, item.id, (item as MontageFormula).formula, item.label);
                 if ((item as MontageFormula).signal != null)
                     (mSignal as MontageFormula).signal = (item as MontageFormula).signal;
+                mSignal.needCompute = item.needCompute;
                 mSignal.setColor(item.color);
                 m.addTrace(mSignal);
             }

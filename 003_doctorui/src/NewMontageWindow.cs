@@ -143,10 +143,12 @@ namespace doctor_ui
                     new_signal = new MontageSignal(++ib, i++, ms.formula, ms.label);
                     if (ms.signal != null)
                     {
-                        // The signal object is shared with the source trace rather than rebuilt.
+                        // The signal object is shared with the source trace rather than rebuilt,
+                        // and computed again when shown if the source's formula changed since.
                         // Traces without a signal set formulaChanged so the parent window
                         // recomputes them.
                         new_signal.signal = ms.signal;
+                        new_signal.needCompute = ms.needCompute;
                     }
                     else
                     {

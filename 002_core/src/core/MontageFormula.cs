@@ -67,6 +67,7 @@ namespace core
                 else
                 {
                     if (ID is int) signal.ID = (int)ID;
+                    needCompute = false;
                 }
             }
         }
@@ -77,7 +78,7 @@ namespace core
         public String parseFormula(String formula)
         {
             string patt = @"{[sm]:([\w-+_?.,~! ]+)}";
-            Match m = Regex.Match(formula, patt);
+            Match m = Regex.Match(formula ?? "", patt);
 
             String s = this.formula;
 

@@ -87,6 +87,8 @@ namespace core
 
         public void setFormula(String s)
         {
+            // a changed formula is computed again when its montage is shown
+            if (s != this.formula) needCompute = true;
             this.formula = s;
         }
 
