@@ -122,6 +122,28 @@ namespace EEG.Tests
         }
 
         [Fact]
+        public void TheNewRowBecomesAnEventWithWhatWasTyped()
+        {
+            Open("newrow.gdf");
+            ShowList();
+            // entering the "*" row, as a click or arrow key does, and typing into it
+            Type(grid.NewRowIndex, 4, "00:00:12:000");
+            Type(3, 5, "1.5");
+            grid.CurrentCell = grid.Rows[0].Cells[4];
+            Application.DoEvents();
+            EEGEvent added = C.EegEvents.Single(x => x.Position == 12);
+            Assert.Equal(1.5f, added.Duration);
+            Assert.Equal(new[] { "00:00:12:00", "1.5" }, Row(3).Skip(3).Take(2));
+            // entered and left without typing, the "*" row adds nothing
+            grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[4];
+            grid.CurrentCell = grid.Rows[0].Cells[4];
+            Application.DoEvents();
+            Assert.Equal(4, C.EegEvents.Count);
+            Assert.Equal(5, grid.Rows.Count);
+            Assert.Empty(App.Errors);
+        }
+
+        [Fact]
         public void ListShowsTheNoteOfAnEventDrawnWithTheMouse()
         {
             Open("drawn.gdf");

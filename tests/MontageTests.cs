@@ -29,9 +29,9 @@ namespace EEG.Tests
         /// <summary>
         /// Gives the first trace a new formula as the formula box does, saves and closes the editor.
         /// </summary>
-        private static void SaveFormula(MontageWindow mw, string formula)
+        private static void SaveFormula(MontageWindow mw, string formula, int trace = 0)
         {
-            mw.montage.trace_list[0].setFormula(formula);
+            mw.montage.trace_list[trace].setFormula(formula);
             mw.formulaChanged = true;
             Field<Button>(mw, "SaveButton").PerformClick();
             mw.Close();
@@ -102,6 +102,29 @@ namespace EEG.Tests
             Signal[] f = C.currentFile.getSignals();
             Assert.Equal("bip", C.activeMontage.Label);
             Assert.Equal(f[1].records[33] - f[0].records[33], C.getSignal(0).records[33], 3);
+            Assert.Empty(App.Errors);
+        }
+
+        [Fact]
+        public void TraceTypedIntoTheEditorsNewRowIsDrawn()
+        {
+            App.Open(App.Sines("newtrace.gdf", 2, 10));
+            DoctorView dv = App.Doctor();
+            Montage m = new Montage("bip");
+            m.addTrace(new MontageSignal(1, 95, "{s:Fp1}", "t"));
+            App.Choose(dv, m);
+            MontageWindow mw = Editor(dv);
+            DataGridView grid = Field<NewRowDataGridView>(mw, "TraceListTable");
+            // a label typed into the "*" row
+            grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "sum";
+            grid.EndEdit();
+            SaveFormula(mw, "{s:Fp1} + {s:Fp2}", 1);
+            Assert.Equal(new[] { "t", "sum" }, C.activeMontage.trace_list.Select(t => t.label));
+            Assert.Equal(2, C.activeMontage.trace_list[1].traceID);
+            Signal[] f = C.currentFile.getSignals();
+            Assert.Equal(f[0].records[21] + f[1].records[21], C.getSignal(1).records[21], 3);
             Assert.Empty(App.Errors);
         }
 

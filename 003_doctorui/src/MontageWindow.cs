@@ -31,7 +31,7 @@ namespace doctor_ui
         private SplitContainer splitContainer1;
         private SplitContainer splitContainer2;
         private GroupBox TraceListGroupBox;
-        private DataGridView TraceListTable;
+        private NewRowDataGridView TraceListTable;
         private ListView GDFSignalListView;
         private TextBox FormulaTextBox;
         private Label FormulaLabel;
@@ -742,7 +742,7 @@ namespace doctor_ui
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.splitContainer2 = new System.Windows.Forms.SplitContainer();
             this.TraceListGroupBox = new System.Windows.Forms.GroupBox();
-            this.TraceListTable = new System.Windows.Forms.DataGridView();
+            this.TraceListTable = new NewRowDataGridView();
             this.TraceIdColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.LabelColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.ColorColumn = new System.Windows.Forms.DataGridViewImageColumn();
