@@ -27,7 +27,21 @@ namespace EEG.Tests
         }
 
         /// <summary>
-        /// Gives the first trace a new formula as the formula box does, saves and closes the editor.
+        /// Opens a two-channel recording, shows the montage "bip" of one trace and opens the editor.
+        /// </summary>
+        private static MontageWindow EditorOnOneTrace(string file, int id, string formula, string label)
+        {
+            App.Open(App.Sines(file, 2, 10));
+            DoctorView dv = App.Doctor();
+            Montage m = new Montage("bip");
+            m.addTrace(new MontageSignal(1, id, formula, label));
+            App.Choose(dv, m);
+            return Editor(dv);
+        }
+
+        /// <summary>
+        /// Gives a trace (the first by default) a new formula as the formula box does, saves and closes
+        /// the editor.
         /// </summary>
         private static void SaveFormula(MontageWindow mw, string formula, int trace = 0)
         {
@@ -92,12 +106,7 @@ namespace EEG.Tests
         [Fact]
         public void FormulaEditedInTheEditorIsComputedWhenItCloses()
         {
-            App.Open(App.Sines("edited.gdf", 2, 10));
-            DoctorView dv = App.Doctor();
-            Montage m = new Montage("bip");
-            m.addTrace(new MontageSignal(1, 80, "{s:Fp1} - {s:Fp2}", "d"));
-            App.Choose(dv, m);
-            MontageWindow mw = Editor(dv);
+            MontageWindow mw = EditorOnOneTrace("edited.gdf", 80, "{s:Fp1} - {s:Fp2}", "d");
             SaveFormula(mw, "{s:Fp2} - {s:Fp1}");
             Signal[] f = C.currentFile.getSignals();
             Assert.Equal("bip", C.activeMontage.Label);
@@ -108,12 +117,7 @@ namespace EEG.Tests
         [Fact]
         public void TraceTypedIntoTheEditorsNewRowIsDrawn()
         {
-            App.Open(App.Sines("newtrace.gdf", 2, 10));
-            DoctorView dv = App.Doctor();
-            Montage m = new Montage("bip");
-            m.addTrace(new MontageSignal(1, 95, "{s:Fp1}", "t"));
-            App.Choose(dv, m);
-            MontageWindow mw = Editor(dv);
+            MontageWindow mw = EditorOnOneTrace("newtrace.gdf", 95, "{s:Fp1}", "t");
             DataGridView grid = Field<NewRowDataGridView>(mw, "TraceListTable");
             // a label typed into the "*" row
             grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
@@ -131,12 +135,7 @@ namespace EEG.Tests
         [Fact]
         public void MacroMadeInTheEditorFeedsAnEditedTrace()
         {
-            App.Open(App.Sines("editormacro.gdf", 2, 10));
-            DoctorView dv = App.Doctor();
-            Montage m = new Montage("bip");
-            m.addTrace(new MontageSignal(1, 90, "{s:Fp1}", "t"));
-            App.Choose(dv, m);
-            MontageWindow mw = Editor(dv);
+            MontageWindow mw = EditorOnOneTrace("editormacro.gdf", 90, "{s:Fp1}", "t");
             Field<Button>(mw, "NewMacroButton").PerformClick();
             MacrosDefinitionForm md = Application.OpenForms.OfType<MacrosDefinitionForm>().Single();
             Field<TextBox>(md, "MacroNameTextBox").Text = "avg";
