@@ -348,7 +348,7 @@ namespace EEG
             SaveFileDialog saveFileDialog1 = new SaveFileDialog();
             saveFileDialog1.AddExtension = true;
             String defaultName = core.currentFile.FileName;
-            defaultName = defaultName.Substring(defaultName.LastIndexOf("/") + 1);
+            defaultName = defaultName.Substring(Math.Max(defaultName.LastIndexOf("/"), defaultName.LastIndexOf("\\")) + 1);
             saveFileDialog1.FileName = defaultName;
             saveFileDialog1.DefaultExt = "gdf";
             saveFileDialog1.Filter = "(*.gdf)|*.gdf";
@@ -453,7 +453,7 @@ namespace EEG
             saveFileToolStripMenuItem.Enabled = true;
             Montage.AssignEvents();
                             loadingWindow.addToProgressBar(30);
-                            loadingWindow.Hide();
+                            loadingWindow.Close();
                             loadingWindow = null;
         }
     }

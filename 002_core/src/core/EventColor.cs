@@ -265,6 +265,8 @@ namespace core
             System.Drawing.Rectangle rRect = new System.Drawing.Rectangle(0, 0, 40, 15);
             // One-pixel black frame around the swatch.
             ControlPaint.DrawBorder(graphBitmap, rRect, System.Drawing.Color.Black, ButtonBorderStyle.Solid);
+            colorBrush.Dispose();
+            graphBitmap.Dispose();
         }
 
     }

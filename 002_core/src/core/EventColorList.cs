@@ -37,7 +37,8 @@ namespace core {
                 if (index >= this.List.Count) {
                     return;
                 }
-                this.List[index] = value;
+                // OnSetComplete puts the item into the typed list too.
+                base.List[index] = value;
             }
         }
         public int Add(EventColor value) {
@@ -50,8 +51,8 @@ namespace core {
             return (EventColor)((IBindingList)this).AddNew();
         }
         public void Remove(EventColor value) {
+            // OnRemoveComplete removes the item from the typed list too.
             base.List.Remove(value);
-            this.List.Remove(value);
         }
 
         public EventColor[] ToArray() {
@@ -92,7 +93,8 @@ namespace core {
             if (oldValue == newValue)
                 return;
             if (index >= 0 && index < this.List.Count) {
-                this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+                this.List[index] = (EventColor)newValue;
+                this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemChanged, index));
             }
         }
         internal void EventColorChanged(EventColor cust) {

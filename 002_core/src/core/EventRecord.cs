@@ -298,12 +298,14 @@ namespace core
                             channelsID[1] = 0;
                             isOneChannel = true;
                         }
-                        // Only the low end is raised to 1 and only the high end is capped at the
-                        // montage's signal count. Signal indices are 1-based.
+                        // Both ends are kept within 1..the montage's signal count. Signal indices
+                        // are 1-based.
                         if (channelsID[0] < 1)
                             channelsID[0] = 1;
                         if (channelsID[1] > core.activeMontage.getSignals().Length)
                             channelsID[1] = core.activeMontage.getSignals().Length;
+                        if (channelsID[0] > core.activeMontage.getSignals().Length)
+                            channelsID[0] = core.activeMontage.getSignals().Length;
                     }
                     catch (Exception)
                     {
@@ -338,12 +340,12 @@ namespace core
                             //zpracování poznámky
                             //poznámka začíná umístěním montáže, ve které bude událost zobrazena
                             int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
-                            // Whatever follows the last separator is treated as the user's own
-                            // text and is carried over.
+                            // Whatever follows the last separator, or the whole note when it has
+                            // none, is treated as the user's own text and is carried over.
                             index += CONSTANT.DefaultMontageLabelSerarator.Length;
                             String pomLabel;
                             if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
-                                pomLabel = "";
+                                pomLabel = ev.Note;
                             else
                                 pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                             // The note is rebuilt as montage label, separator, channel labels,
@@ -371,7 +373,7 @@ namespace core
                         index += CONSTANT.DefaultMontageLabelSerarator.Length;
                         String pomLabel;
                         if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
-                            pomLabel = "";
+                            pomLabel = ev.Note;
                         else
                             pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                         // The channel part is dropped from the note; only the montage label and
@@ -405,7 +407,7 @@ namespace core
                             index += CONSTANT.DefaultMontageLabelSerarator.Length;
                             String pomLabel;
                             if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
-                                pomLabel = "";
+                                pomLabel = ev.Note;
                             else
                                 pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                             ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSerarator + core.activeMontage.getSignals()[channelsID[0] - 1].label + CONSTANT.DefaultMontageLabelSerarator + pomLabel;

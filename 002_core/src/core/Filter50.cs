@@ -170,11 +170,10 @@ namespace core
             {         
                 freqOfData = s.SamplesPerRecord / 2;
 
-                // Every multiple of 50 Hz below SamplesPerRecord is cleared as a 1 Hz wide band,
-                // so at 32 bins per Hz the 50 Hz band is bins 1584..1615. Harmonics above half the
-                // rate fall in the upper half of the arrays. Here only the block from lo is
-                // cleared.
-                for (int freq50 = 50; freq50 < s.SamplesPerRecord; freq50 += 50)
+                // Every multiple of 50 Hz up to half the rate is cleared as a 1 Hz wide band,
+                // so at 32 bins per Hz the 50 Hz band is bins 1584..1615, and so is its mirror
+                // in the upper half of the arrays, as for the band above.
+                for (int freq50 = 50; freq50 <= freqOfData; freq50 += 50)
                 {
                     
                     freq_from = freq50 - 0.5;
@@ -185,6 +184,8 @@ namespace core
                     //nullify band (removing)
                     newArray.CopyTo(real, lo);
                     newArray.CopyTo(img, lo);
+                    newArray.CopyTo(real, newLength - hi);
+                    newArray.CopyTo(img, newLength - hi);
                 }
 
             
@@ -346,7 +347,7 @@ namespace core
 
                 // This is the same 50 Hz harmonic loop as in applyFilterPP, and it runs only when
                 // f50 is set.
-                for (int freq50 = 50; freq50 < s.SamplesPerRecord; freq50 += 50)
+                for (int freq50 = 50; freq50 <= freqOfData; freq50 += 50)
                 {
                     
                 //2. найдем привязку ДПФ к частоте
@@ -359,6 +360,8 @@ namespace core
                     //3 удаление полосы
                     newArray.CopyTo(real, lo);
                     newArray.CopyTo(img, lo);
+                    newArray.CopyTo(real, newLength - hi);
+                    newArray.CopyTo(img, newLength - hi);
                 }
 
             
@@ -432,9 +435,9 @@ namespace core
 
             double freqOfData = s.SamplesPerRecord / 2;
 
-            // Every 50 Hz multiple below SamplesPerRecord is notched with a 1 Hz wide band,
-            // whatever f50 is set to.
-            for (int freq50 = 50; freq50 < s.SamplesPerRecord; freq50 += 50)
+            // Every 50 Hz multiple up to half the rate is notched with a 1 Hz wide band and its
+            // mirror, whatever f50 is set to.
+            for (int freq50 = 50; freq50 <= freqOfData; freq50 += 50)
             {
                 double freq_from = freq50 - 0.5;
                 double freq_to = freq50 + 0.5;
@@ -444,6 +447,8 @@ namespace core
                 //nullify band (removing)
                 newArray.CopyTo(real, lo);
                 newArray.CopyTo(img, lo);
+                newArray.CopyTo(real, newLength - hi);
+                newArray.CopyTo(img, newLength - hi);
             }
 
             double[] invRecord;

@@ -78,10 +78,10 @@ namespace core
                 }
 
                 // Copies happen after all signals are filtered, so no signal is overwritten while
-                // filtering is still running.
+                // filtering is still running. A signal left unfiltered gets its original data.
                 foreach (Signal s in core.currentFile.getSignals())
                 {
-                    CopyStream(s.fftRecord.records, s.records);
+                    CopyStream(s.records.isClear ? s.origRecord.records : s.fftRecord.records, s.records);
                 }
             }
 

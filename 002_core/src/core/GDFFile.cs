@@ -393,7 +393,7 @@ namespace core
             {
                 if (!ev.addingDone)
                 {
-                    if (ev.Position == position)
+                    if (ev.Position == position && ev.color.ID == type)
                     {
                         if (ev.Duration == duration)
                         {
@@ -423,12 +423,14 @@ namespace core
             {
                 FileStream streamOdkud = new FileStream(FileName, FileMode.Open, FileAccess.Read); streamOdkud.Position = fileToOpen.Position = 0;
                 streamOdkud.CopyTo(fileToOpen, CONSTANT.SIGNAL_RECORD_COPY_BUFFER_LENGTH);
+                streamOdkud.Close();
 
             }
 
             fileToOpen.Position = startOfEventSection;
             core.addToHistory("saving gdf file to: " + fileName);
-            int firstByte = 1;
+            // mode 3: the table holds channels and durations too
+            int firstByte = 3;
             Byte[] Output1 = new Byte[1];
             Output1 = convertToByteArr(firstByte, Output1);
             MyWrite(binaryWriter, Output1);
@@ -488,6 +490,9 @@ namespace core
                 events++;
             }
             MyWrite(binaryWriter, Output6);
+            binaryWriter.Flush();
+            // an older, longer file at this path ends with the new table
+            fileToOpen.SetLength(fileToOpen.Position);
             binaryWriter.Close();
             fileToOpen.Close();
             core.addToHistory("done");
@@ -1076,7 +1081,7 @@ namespace core
         public void saveAdditionalFile(String fileName)
         {
             core.addToHistory("saving info file to: " + fileName);
-            FileStream fileToOpen = new FileStream(fileName, FileMode.OpenOrCreate);
+            FileStream fileToOpen = new FileStream(fileName, FileMode.Create);
             BinaryWriter binaryWriter = new BinaryWriter(fileToOpen);
             int firstByte = 1;
             Byte[] Output1 = new Byte[1];

@@ -24,9 +24,9 @@ namespace core
         {
             FileName = fileName;
             this.access = access;
-            // OpenOrCreate creates a missing file. The reader and writer share this one stream, so
-            // they also share one position.
-            fStream = new FileStream(FileName, FileMode.OpenOrCreate);
+            // A file to write is created anew, one to read is opened (or created when missing).
+            // The reader and writer share this one stream, so they also share one position.
+            fStream = new FileStream(FileName, access == GeneralFileAccess.Write ? FileMode.Create : FileMode.OpenOrCreate);
             bReader = new BinaryReader(fStream);
             bWriter = new BinaryWriter(fStream);
         }

@@ -65,6 +65,8 @@ namespace core
         /// </summary>
         public override void Write(BinaryWriter bWriter)
         {
+            // A value never set is written as the column type's default ("" for text).
+            object Value = this.Value ?? (object)default(T) ?? "";
             switch (type)
             {
                 case GeneralBinaryFile.ColumnTyp.DOUBLE:

@@ -88,9 +88,9 @@ namespace core {
             // length of matrix dimension flags
             dataLength += DataTypeLength(mDataTypes.miINT32) + 4;
             dataLength += DataTypeLength(mDataTypes.miINT32) * 2;
-            // length of matrix name
+            // length of matrix name, padded to 8 bytes
             dataLength += DataTypeLength(mDataTypes.miINT32) + 4;
-            dataLength += name.ToCharArray().Length;
+            dataLength += (name.Length + 7) / 8 * 8;
             // length of matrix
             dataLength += DataTypeLength(mDataTypes.miUINT32) + 4;
             dataLength += matrix.Length * DataTypeLength(mDataTypes.miDOUBLE);
@@ -122,16 +122,12 @@ namespace core {
             // length of matrix dimension flags
             dataLength += DataTypeLength(mDataTypes.miINT32) + 4;
             dataLength += 2 * DataTypeLength(mDataTypes.miINT32);
-            // length of matrix name
+            // length of matrix name, padded to 8 bytes
             dataLength += DataTypeLength(mDataTypes.miINT32) + 4;
-            dataLength += name.ToCharArray().Length;
-            // length of matrix
-            foreach (double[] matrixRow in matrix) {
-                // Each row is written with its own 8-byte tag (type plus byte count), and the
-                // count includes it.
-                dataLength += 8;
-                dataLength += matrixRow.Length * DataTypeLength(mDataTypes.miDOUBLE);
-            }
+            dataLength += (name.Length + 7) / 8 * 8;
+            // length of matrix: one 8-byte tag (type plus byte count) and all the values
+            dataLength += 8;
+            dataLength += matrix.Length * matrix[0].Length * DataTypeLength(mDataTypes.miDOUBLE);
 
             Console.WriteLine("delka dat: " + dataLength);
             writter.Write(convertToByteArr(dataLength, 4));
@@ -141,10 +137,12 @@ namespace core {
             // Rows are taken to share that length.
             WriteMatrixDimensionArray(new int[] { matrix.Length, matrix[0].Length });
             WriteMatrixName(name);
-            // Rows are written one after another, each as its own tagged data subelement.
-            foreach (double[] matrixRow in matrix) {
-                WriteMatrixArray(matrixRow);
-            }
+            // The values go into one data subelement, column by column as MAT files keep them.
+            double[] values = new double[matrix.Length * matrix[0].Length];
+            for (int i = 0; i < matrix.Length; i++)
+                for (int j = 0; j < matrix[0].Length; j++)
+                    values[j * matrix.Length + i] = matrix[i][j];
+            WriteMatrixArray(values);
         }
 
 
@@ -192,9 +190,9 @@ namespace core {
 
             writter.Write(convertToByteArr(DataTypeflag(mDataTypes.miINT8), 4));
             // The name length is its character count. Each character is stored as one byte, so
-            // characters above 255 lose their high bits.
+            // characters above 255 lose their high bits; zeros pad the name to 8 bytes.
             writter.Write(convertToByteArr(nameArr.Length, 4));
-            writter.Write(convertToByteArr(nameArr, nameArr.Length));
+            writter.Write(convertToByteArr(nameArr, (nameArr.Length + 7) / 8 * 8));
 
         }
 
@@ -242,29 +240,31 @@ namespace core {
 
             loadingWindow.setProgressBarControls(100);
 
-            // The reader parses the whole file here. This is the slow step that the first 80 of
-            // the progress bar stands for.
-            csmatio.io.MatFileReader mr = new csmatio.io.MatFileReader(filePath);
+            try {
+                // The reader parses the whole file here. This is the slow step that the first 80 of
+                // the progress bar stands for.
+                csmatio.io.MatFileReader mr = new csmatio.io.MatFileReader(filePath);
 
-            loadingWindow.addToProgressBar(80);
+                loadingWindow.addToProgressBar(80);
 
 
-            int perItem;
+                int perItem;
 
-            // This guards against dividing by zero when the file has no variables.
-            if (mr.Data.Count > 0) perItem = 20 / mr.Data.Count;
-            else perItem = 20;
+                // This guards against dividing by zero when the file has no variables.
+                if (mr.Data.Count > 0) perItem = 20 / mr.Data.Count;
+                else perItem = 20;
 
-            foreach (MLArray m in mr.Data) {
-                // Only the first two dimensions are used, and the converted result is discarded.
-                // The loop only drives the progress bar.
-                Object o = m.convertToArray(m.Dimensions[0], m.Dimensions[1]);
-                loadingWindow.addToProgressBar(perItem);
+                foreach (MLArray m in mr.Data) {
+                    // Only the first two dimensions are used, and the converted result is discarded.
+                    // The loop only drives the progress bar.
+                    Object o = m.convertToArray(m.Dimensions[0], m.Dimensions[1]);
+                    loadingWindow.addToProgressBar(perItem);
+                }
+            } finally {
+                // also when the file can't be read
+                loadingWindow.Close();
+                loadingWindow = null;
             }
-
-
-            loadingWindow.Hide();
-            loadingWindow = null;
         }
 
 
@@ -303,7 +303,7 @@ namespace core {
 
         private byte[] convertToByteArr(double whatToConvert, int numberOfBytes) {
             byte[] whatToConvertArr = null;
-            whatToConvertArr = BitConverter.GetBytes((int)whatToConvert);
+            whatToConvertArr = BitConverter.GetBytes(whatToConvert);
             byte[] outputArr = new byte[numberOfBytes];
 
             int i;
@@ -528,7 +528,7 @@ namespace core {
                     retVal = 32;
                     break;
                 case mDataTypes.miDOUBLE:
-                    retVal = 32;
+                    retVal = 64;
                     break;
                 case mDataTypes.miINT64:
                     retVal = 64;

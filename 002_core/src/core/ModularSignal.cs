@@ -149,8 +149,11 @@ namespace core
             }
             Signal s = Core.getCore().currentFile.getSignal(id - 1);
             // Signs and coefs must be removed before signalsList.Remove, because they are located
-            // by the signal's index in that list. A signal that is not a member gives IndexOf -1,
-            // and RemoveAt then throws.
+            // by the signal's index in that list. A signal that is not a member removes nothing.
+            if (!signalsList.Contains(s))
+            {
+                return false;
+            }
             signsList.RemoveAt(signalsList.IndexOf(s));
             coefList.RemoveAt(signalsList.IndexOf(s));
             signalsList.Remove(s);
@@ -158,9 +161,8 @@ namespace core
         }
         public uint getDataLength()
         {
-            // The length comes from the first member only. The check covers a null list, not an
-            // empty one.
-            if (signalsList != null)
+            // The length comes from the first member only; without members it is 0.
+            if (signalsList != null && signalsList.Count > 0)
             {
                 return signalsList[0].getDataLength();
             }

@@ -50,10 +50,10 @@ namespace core {
         }
         public EEGEvent findEvent(float position, float duration, int type) {
             // Events whose addingDone is set are skipped. The match needs exact float equality on
-            // both position and duration.
+            // both position and duration, and the same type.
             foreach (EEGEvent e in this.core.EegEvents) {
                 if (e.addingDone) continue;
-                if (e.Position == position && e.Duration == duration) return e;
+                if (e.Position == position && e.Duration == duration && e.color.ID == type) return e;
             }
             return null;
         }

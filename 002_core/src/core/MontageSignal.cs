@@ -102,10 +102,12 @@ namespace core
             this.color = c;
             Graphics g = Graphics.FromImage(this.colorBitMap);
             Brush brush = new SolidBrush(System.Drawing.Color.FromArgb(this.color.A, this.color.R, this.color.G, this.color.B));
-            g.FillRectangle(new SolidBrush(System.Drawing.Color.White), 0, 0, 40, 15);
+            g.FillRectangle(Brushes.White, 0, 0, 40, 15);
             g.FillRectangle(brush, 0, 0, 40, 15);
             Rectangle rect = new Rectangle(0, 0, 40, 15);
             ControlPaint.DrawBorder(g, rect, System.Drawing.Color.Black, ButtonBorderStyle.Solid);
+            brush.Dispose();
+            g.Dispose();
         }
 
         public void setColor(String s)

@@ -111,7 +111,7 @@ namespace core
 
         /// <summary>
         /// Activates the montage that moved into the removed slot, or the new last one. If the list
-        /// becomes empty, the index is -1 and this throws ArgumentOutOfRangeException.
+        /// becomes empty, the active montage is left as it was.
         /// </summary>
         public static void removeMontage(Montage m)
         {
@@ -127,7 +127,7 @@ namespace core
             {
                 core.activeMontage = montage_list[ID];
             }
-            else
+            else if (montage_list.Count > 0)
             {
                 core.activeMontage = montage_list[montage_list.Count - 1];
             }

@@ -23,8 +23,11 @@ namespace core
         }
         public void AddInterval(SignalIntervalItem interval)
         {
-            // SortedDictionary.Add throws if a range with the same start is already stored.
-            filteredFields.Add(interval.Item1, interval);
+            // A range with the same start as a stored one extends that one.
+            if (filteredFields.ContainsKey(interval.Item1))
+                filteredFields[interval.Item1].Item2 = Math.Max(filteredFields[interval.Item1].Item2, interval.Item2);
+            else
+                filteredFields.Add(interval.Item1, interval);
             mergeIntervals();
         }
         /// <summary>

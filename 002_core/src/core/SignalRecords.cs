@@ -28,6 +28,7 @@ namespace core
 
         protected byte[] binary_buffer;
         protected int buffer_start;
+        private readonly object bufferLock = new object();
         private bool buffer_rebuff = false;
 
         private byte[] writingBuffer;
@@ -249,7 +250,7 @@ namespace core
             byte[] buffer = new byte[length];
             byte[] read_buffer;
            
-            lock (binary_buffer) 
+            lock (bufferLock) 
             {
                 // Reloads when start is before the window or within its last 10 bytes, so a value
                 // read near the end does not run past the cached copy.
@@ -292,7 +293,7 @@ namespace core
             byte[] buffer = new byte[length];
             byte[] read_buffer;
            
-            lock (binary_buffer) 
+            lock (bufferLock) 
             {
                 if (start < buffer_start || start >= buffer_start + CONSTANT.SIGNAL_RECORD_READ_BUFFER_LENGTH - 10 || NeedRebuff)
                 {
@@ -461,6 +462,17 @@ namespace core
         #endregion
         #region operators
         /// <summary>
+        /// The record an operator writes its result into: a's signal, with a temporary file of its
+        /// own that is deleted when it is closed.
+        /// </summary>
+        private static SignalRecords Result(SignalRecords a)
+        {
+            SignalRecords S = new SignalRecords(a.signal);
+            S.tmpStream = new FileStream(Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, FileOptions.DeleteOnClose);
+            return S;
+        }
+
+        /// <summary>
         /// A null operand returns the other instance itself, not a copy. The loop runs to a.Length
         /// and reads b at the same indexes.
         /// </summary>
@@ -478,12 +490,13 @@ namespace core
             {
                 return a;
             }
-            SignalRecords S = new SignalRecords();
+            SignalRecords S = Result(a);
 
             for (int i = 0; i < a.Length; i++)
             {
                 S[i] = a[i] + b[i];
             }
+            S.NeedRebuff = true;
 
             return S;
         }
@@ -502,12 +515,13 @@ namespace core
             {
                 return a;
             }
-            SignalRecords S = new SignalRecords();
+            SignalRecords S = Result(a);
 
             for (int i = 0; i < a.Length; i++)
             {
                 S[i] = a[i] - b[i];
             }
+            S.NeedRebuff = true;
 
             return S;
         }
@@ -518,12 +532,13 @@ namespace core
             {
                 return null;
             }
-            SignalRecords S = new SignalRecords();
+            SignalRecords S = Result(a);
 
             for (int i = 0; i < a.Length; i++)
             {
                 S[i] = -a[i];
             }
+            S.NeedRebuff = true;
 
             return S;
         }
@@ -542,12 +557,13 @@ namespace core
             {
                 return a;
             }
-            SignalRecords S = new SignalRecords();
+            SignalRecords S = Result(a);
 
             for (int i = 0; i < a.Length; i++)
             {
                 S[i] = a[i] * b[i];
             }
+            S.NeedRebuff = true;
 
             return S;
         }
@@ -561,7 +577,7 @@ namespace core
             {
                 return null;
             }
-            SignalRecords S = new SignalRecords();
+            SignalRecords S = Result(a);
 
             if (b == 0)
             {
@@ -572,6 +588,7 @@ namespace core
             {
                 S[i] += a[i] * b;
             }
+            S.NeedRebuff = true;
 
             return S;
         }
@@ -589,12 +606,13 @@ namespace core
             {
                 return null;
             }
-            SignalRecords S = new SignalRecords();
+            SignalRecords S = Result(a);
 
             for (int i = 0; i < a.Length; i++)
             {
                 S[i] += a[i] / b;
             }
+            S.NeedRebuff = true;
 
             return S;
         }

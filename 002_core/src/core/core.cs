@@ -111,11 +111,15 @@ namespace core
                 if (currentFile == null) { return; }
                 float os = value;
                 // Clamps so the visible window ends at the file end. For example, a length of 60
-                // with timeScale 10.73 gives a maximum offset of 49.27. If the file is shorter
-                // than timeScale, the bound is negative. There is no lower bound here.
+                // with timeScale 10.73 gives a maximum offset of 49.27. The offset is never below
+                // 0, also when the file is shorter than timeScale.
                 if (os > currentFile.getLength() - this.timeScale)
                 {
                     os = currentFile.getLength() - this.timeScale;
+                }
+                if (os < 0)
+                {
+                    os = 0;
                 }
                 time_offset_x = os;
                 // Any accepted assignment redraws all views.
@@ -451,8 +455,9 @@ namespace core
         {
             if (views.ContainsKey(v.name))
             {
-                // Only the dictionary entry is removed. The menu item added at registration stays.
+                // The menu item added at registration goes with the dictionary entry.
                 views.Remove(v.name);
+                BaseWindow.baseWindow.viewToolStripMenuItem.DropDownItems.RemoveByKey("ViewToolStripMenuItem" + v.name);
             }
             return;
         }

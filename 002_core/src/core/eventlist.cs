@@ -64,9 +64,8 @@ namespace core
                 if (index >= List.Count)
                     return;
 
-                // Replaces only the field entry. base.List is untouched and no notification is
-                // raised.
-                List[index] = value;
+                // OnSetComplete puts the record into the field list and notifies the views.
+                base.List[index] = value;
             }
         }
         public int Add(EventRecord value)
@@ -208,7 +207,8 @@ namespace core
 
             if (index >= 0 && index < this.List.Count)
             {
-                this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+                this.List[index] = (EventRecord)newValue;
+                this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemChanged, index));
             }
                 }
         }
