@@ -67,6 +67,7 @@ namespace doctor_ui
 
             gr.FillRectangle(yBrush, new Rectangle(0, 0, Width, Height));
             // Освобождаем системные ресурсы
+            yBrush.Dispose();
             gr.Dispose();
         }
     }

@@ -133,6 +133,7 @@ namespace doctor_ui
             current_event.montageId = core.activeMontage.id;
             current_event.Position = position;
             current_event.Duration = 0;
+            current_event.ID = core.EegEvents.Count > 0 ? core.EegEvents.Max(ev => ev.ID) + 1 : 1;
             // On a null or empty array nothing is added and the state does not change, though
             // current_event is already replaced.
             if (evnts != null)

@@ -431,8 +431,8 @@ namespace doctor_ui
                 DataGridView dgv = (DataGridView)sender;
                 core.EventRecord er = (core.EventRecord)bs.Current;
 
-                // A row that is still new has no recorded event to jump to.
-                if (er.isNew)
+                // A row that is still new has no recorded event to jump to, nor has an empty list.
+                if (er == null || er.isNew)
                     return;
 
                 try
@@ -522,9 +522,9 @@ namespace doctor_ui
                     core.EventRecord er = (core.EventRecord)r.DataBoundItem;
 
                     core.EEGEvent eegEvent = core.EegEvents.Find(ev => ev.ID == er.eventID);
-                    // If the event is not found, IndexOf returns -1 and the indexer throws. The
-                    // catch below ends the loop, and events already handled in this pass stay
-                    // highlighted.
+                    // A row whose event is no longer in the list is not highlighted.
+                    if (eegEvent == null)
+                        continue;
                     int rowIndex = core.EegEvents.IndexOf(eegEvent);
                     
 
@@ -588,11 +588,11 @@ namespace doctor_ui
                             }
                             else
                             {
+                                // Signals is read into a local first, so removing signals does
+                                // not touch the sequence being walked.
+                                core.Signal[] signals = core.EegEvents[index].Signals;
                                 try
                                 {
-                                    // Signals is read into a local first, so removing signals does
-                                    // not touch the sequence being walked.
-                                    core.Signal[] signals = core.EegEvents[index].Signals;
                                     foreach (core.Signal s in signals)
                                     {
                                         if (core.EegEvents[index].containsSignal(s))
@@ -617,6 +617,10 @@ namespace doctor_ui
                                 }
                                 catch (Exception) 
                                 {
+                                    // a channel outside the montage: the event keeps its channels
+                                    core.EegEvents[index].clearSignals();
+                                    foreach (core.Signal s in signals)
+                                        core.EegEvents[index].addSignal(s);
                                     return;
                                 }
                             }

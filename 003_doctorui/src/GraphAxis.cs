@@ -90,9 +90,11 @@ namespace doctor_ui
                         currentSize.Height >= channelOSW ||
                         sizeCounter >= FONT_SIZE_MAX)
                     {
+                        f.Dispose();
                         f = currentFont;
                         break;
                     }
+                    currentFont.Dispose();
                 }
 
                 Graphics g = this.CreateGraphics();
@@ -116,6 +118,11 @@ namespace doctor_ui
                         }
                     }
                 }
+                g.Dispose();
+                cursor.Dispose();
+                myBrush.Dispose();
+                f.Dispose();
+                fontFamily.Dispose();
             }
             if (AXIS_DRAWING_STATE == DRAWING_STATE_TIME)
             {
@@ -126,6 +133,7 @@ namespace doctor_ui
                 // The bar's width and left edge are the visible window and offset mapped to
                 // pixels.
                 g.FillRectangle(selectColor, left, 0, width, TIME_HEIGHT - 1);
+                g.Dispose();
             }
         }
 

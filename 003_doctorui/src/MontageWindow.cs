@@ -354,7 +354,7 @@ namespace doctor_ui
                 formula += "{m:" + li.Text + "}";
             }
             FormulaTextBox.Text = formula;
-            GDFSignalListView.SelectedItems.Clear();
+            MacroListView.SelectedItems.Clear();
             FormulaTextBox.Focus();
             FormulaTextBox.Select(FormulaTextBox.Text.Length, 0);
         }
