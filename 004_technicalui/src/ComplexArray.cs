@@ -151,22 +151,22 @@ namespace technical_ui
 
         public void saveToFile(string filepath)
         {
-            System.IO.StreamWriter sw = new System.IO.StreamWriter(filepath);
-            sw.WriteLine("real;im");
-            for(int i = 0; i < this._arr.Length; i++)
+            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(filepath))
             {
-                // The real part is truncated toward zero (2.7 becomes 2, -2.7 becomes -2), while
-                // the imaginary part is written in full.
-                sw.Write(Math.Truncate(_arr[i].real).ToString() + ";" + _arr[i].im.ToString() + "\n\r");
+                sw.WriteLine("real;im");
+                for(int i = 0; i < this._arr.Length; i++)
+                {
+                    // Both parts are written in full, one line a number.
+                    sw.WriteLine(_arr[i].real.ToString() + ";" + _arr[i].im.ToString());
+                }
             }
-            sw.Close();
         }
 
         public void Dispose()
         {
             for (int i = 0; i < this._arr.Length; i++)
             {
-                this._arr[i].Dispose();
+                if (this._arr[i] != null) this._arr[i].Dispose();
             }
             // Setting _arr to null makes Min and Max return their fallback values afterwards.
             this._arr = null;

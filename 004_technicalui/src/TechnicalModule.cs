@@ -68,8 +68,8 @@ namespace technical_ui
         /// </summary>
         public void startView()
         {
-            // Each call creates a new window and replaces the reference to any previous one
-            // without disposing it.
+            // Each call creates a new window; a previous one still open is closed first.
+            if (this._tv != null && !this._tv.IsDisposed) this._tv.Close();
             this._tv = new TechnicalView();
             this._tv.startTechnicalView();
             this._tv.Visible = true;
