@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using core;
+using csmatio.io;
 using Xunit;
 
 namespace EEG.Tests
@@ -47,6 +50,72 @@ namespace EEG.Tests
             for (int i = 0; i < 200; i += 7)
                 Assert.Equal((s[0].records[i] + s[1].records[i]) / 2 - s[2].records[i], ms.signal.records[i], 3);
             Assert.Equal(99, ms.signal.ID);
+        }
+        [Fact]
+        public void RecordArithmeticWritesARecordOfItsOwn()
+        {
+            App.Open(App.Sines("arithmetic.gdf", 2, 5));
+            Signal[] s = App.Core.currentFile.getSignals();
+            SignalRecords a = s[0].records, b = s[1].records;
+            SignalRecords[] r = { a + b, a - b, -a, a * b, a * 2f, a / 4f };
+            for (int i = 1; i < 300; i += 37)
+            {
+                float[] expected = { a[i] + b[i], a[i] - b[i], -a[i], a[i] * b[i], a[i] * 2f, a[i] / 4f };
+                Assert.Equal(expected, r.Select(x => x[i]));
+            }
+            // a composite without members, and a channel that is not one of its members
+            Assert.Equal(0u, new ModularSignal().getDataLength());
+            Assert.False(new ModularSignal(s[0]).RemoveSignal(2));
+        }
+
+        [Fact]
+        public void IntervalsTablesAndColourListsKeepTheirData()
+        {
+            SignalInterval si = new SignalInterval();
+            si.AddInterval(2, 5);
+            si.AddInterval(2, 8);
+            Assert.True(si.ContentInterval(2, 8));
+
+            string path = Path.Combine(App.Dir, "table.bin");
+            Directory.CreateDirectory(App.Dir);
+            File.WriteAllBytes(path, new byte[100]);
+            GeneralBinaryFile f = new GeneralBinaryFile(path, new[] { new GeneralBinaryFileHeader("n", GeneralBinaryFile.ColumnTyp.INT), new GeneralBinaryFileHeader("s", GeneralBinaryFile.ColumnTyp.STRING) }, GeneralBinaryFile.GeneralFileAccess.Write);
+            f.AddRow(f.GenerateItem());
+            f.Save();
+            f.Close();
+            // column count, two names, then 0 and ""
+            Assert.Equal(4 + 2 + 2 + 4 + 1, new FileInfo(path).Length);
+
+            EventColorList colours = new EventColorList();
+            EventColor first = new EventColor(1, 2, 3), second = new EventColor(4, 5, 6);
+            colours.Add(first);
+            colours.Add(first);
+            colours.Remove(first);
+            Assert.Equal(new[] { first }, colours.List);
+            ListChangedType change = ListChangedType.Reset;
+            colours.ListChanged += (o, e) => change = e.ListChangedType;
+            colours[0] = second;
+            Assert.Same(second, ((IList)colours)[0]);
+            Assert.Equal(new[] { second }, colours.List);
+            Assert.Equal(ListChangedType.ItemChanged, change);
+        }
+
+        [Fact]
+        public void MatFileHoldsTheDoublesOfEachMatrix()
+        {
+            string path = Path.Combine(App.Dir, "export.mat");
+            Directory.CreateDirectory(App.Dir);
+            Matfile f = new Matfile(path);
+            f.Open();
+            f.WriteHeader();
+            f.WriteMatrix("vec", new[] { 1.5, -2.25, 1e10 });
+            f.WriteMatrix("m", new[] { new[] { 1.5, 2, 3 }, new[] { 4, 5, 6.75 } });
+            f.Close();
+            MatFileReader r = new MatFileReader(path);
+            Assert.Equal(new[] { "vec", "m" }, r.Data.Select(m => m.Name));
+            Assert.Equal(new double[,] { { 1.5 }, { -2.25 }, { 1e10 } }, (double[,])r.Data[0].convertToArray(3, 1));
+            Assert.Equal(new double[,] { { 1.5, 2, 3 }, { 4, 5, 6.75 } }, (double[,])r.Data[1].convertToArray(2, 3));
+            Assert.Equal(0, new FileInfo(path).Length % 8);
         }
     }
 }

@@ -89,6 +89,13 @@ namespace EEG.Tests
             Assert.Equal(30, e.Position, 3);
             Type(0, 5, "2.5");
             Assert.Equal(2.5f, e.Duration, 3);
+            // a note without the montage part stays the user's text; a range past the montage
+            // ends at its last trace
+            Type(0, 7, "plain");
+            Type(0, 8, "2");
+            Assert.Equal("Full::Fp2::plain", e.Note);
+            Type(0, 8, "5 - 9");
+            Assert.Equal(new[] { C.getSignals()[2] }, e.Signals);
             Type(0, 7, "Full::2::new note");
             Assert.Equal("Full::2::new note", e.Note);
             Type(0, 8, "1 - 3");
@@ -100,6 +107,24 @@ namespace EEG.Tests
             grid.CurrentCell = grid.Rows[0].Cells[0];
             Invoke(grid, "OnCellClick", new DataGridViewCellEventArgs(0, 0));
             Assert.Equal(30 - Settings.GRAPH_LABEL_POSITION * C.timeScale, C.time_offset, 3);
+            Assert.Empty(App.Errors);
+        }
+
+        [Fact]
+        public void RowsWithoutTheirEventAndAnEmptyListAreLeftAlone()
+        {
+            Open("stale.gdf");
+            ShowList();
+            C.EegEvents.RemoveAt(0);
+            grid.Rows[0].Selected = true;
+            grid.Rows[1].Selected = true;
+            Assert.True(C.EegEvents[0].Highlighted);
+
+            App.Open(App.Sines("empty.gdf", 3, 60));
+            dv = App.Doctor();
+            ShowList();
+            // a click on the Goto header, as .NET raises it
+            Invoke(list, "dataGridViewDataMouseClick", grid, new DataGridViewCellEventArgs(0, -1));
             Assert.Empty(App.Errors);
         }
 

@@ -37,6 +37,10 @@ namespace EEG.Tests
 
             App.Press(App.Doctor(), Keys.End);
             Assert.Equal(12 * 16, PeakBin(tm.view.Spectra.Single()));
+
+            string saved = System.IO.Path.Combine(App.Dir, "spectrum.csv");
+            new ComplexArray(new[] { 2.5 }, new[] { -1.25 }).saveToFile(saved);
+            Assert.Equal(new[] { "real;im", "2.5;-1.25" }, System.IO.File.ReadAllLines(saved));
         }
 
         [Fact]
