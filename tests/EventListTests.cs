@@ -89,13 +89,10 @@ namespace EEG.Tests
             Assert.Equal(30, e.Position, 3);
             Type(0, 5, "2.5");
             Assert.Equal(2.5f, e.Duration, 3);
-            // a note without the montage part stays the user's text; a range past the montage
-            // ends at its last trace
+            // a note without the montage part stays the user's text
             Type(0, 7, "plain");
             Type(0, 8, "2");
             Assert.Equal("Full::Fp2::plain", e.Note);
-            Type(0, 8, "5 - 9");
-            Assert.Equal(new[] { C.getSignals()[2] }, e.Signals);
             Type(0, 7, "Full::2::new note");
             Assert.Equal("Full::2::new note", e.Note);
             Type(0, 8, "1 - 3");

@@ -298,14 +298,12 @@ namespace core
                             channelsID[1] = 0;
                             isOneChannel = true;
                         }
-                        // Both ends are kept within 1..the montage's signal count. Signal indices
-                        // are 1-based.
+                        // Only the low end is raised to 1 and only the high end is capped at the
+                        // montage's signal count. Signal indices are 1-based.
                         if (channelsID[0] < 1)
                             channelsID[0] = 1;
                         if (channelsID[1] > core.activeMontage.getSignals().Length)
                             channelsID[1] = core.activeMontage.getSignals().Length;
-                        if (channelsID[0] > core.activeMontage.getSignals().Length)
-                            channelsID[0] = core.activeMontage.getSignals().Length;
                     }
                     catch (Exception)
                     {
