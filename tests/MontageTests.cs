@@ -213,6 +213,10 @@ namespace EEG.Tests
             AssertFiltered("band");
             App.Press(dv, Keys.Prior);
             AssertFiltered("band after PgUp");
+            // a band whose LF is not below its HF leaves the trace unfiltered
+            dv.lfBox.SelectedItem = "30";
+            int at = (int)((C.time_offset + 2) * 256) + 1;
+            Assert.True(Math.Abs(C.getSignal(0).records[at] - Clean(at) - 100 * Math.Sin(2 * Math.PI * 50 * at / 256.0)) < 1);
         }
     }
 }
