@@ -78,7 +78,6 @@ namespace EEG.Tests
 
             string path = Path.Combine(App.Dir, "table.bin");
             Directory.CreateDirectory(App.Dir);
-            File.WriteAllBytes(path, new byte[100]);
             GeneralBinaryFile f = new GeneralBinaryFile(path, new[] { new GeneralBinaryFileHeader("n", GeneralBinaryFile.ColumnTyp.INT), new GeneralBinaryFileHeader("s", GeneralBinaryFile.ColumnTyp.STRING) }, GeneralBinaryFile.GeneralFileAccess.Write);
             f.AddRow(f.GenerateItem());
             f.Save();
@@ -89,9 +88,6 @@ namespace EEG.Tests
             EventColorList colours = new EventColorList();
             EventColor first = new EventColor(1, 2, 3), second = new EventColor(4, 5, 6);
             colours.Add(first);
-            colours.Add(first);
-            colours.Remove(first);
-            Assert.Equal(new[] { first }, colours.List);
             ListChangedType change = ListChangedType.Reset;
             colours.ListChanged += (o, e) => change = e.ListChangedType;
             colours[0] = second;

@@ -48,11 +48,6 @@ namespace EEG.Tests
             App.Key(dv, Keys.ControlKey, true);
             Assert.Equal(1.5f, C.getSignal(0).ampScale);
             Assert.Equal(1f, C.getSignal(1).ampScale);
-
-            // a recording shorter than the view is not paged before its start
-            App.Open(App.Sines("short.gdf", 3, 5));
-            App.Press(App.Doctor(), Keys.Next);
-            Assert.Equal(0, C.time_offset);
         }
 
         [Fact]

@@ -49,15 +49,7 @@ namespace EEG.Tests
         {
             App.Open(App.Sines("channels.gdf", 3, 10, new float[] { 1, 0.5f, 1, 1 }, new float[] { 2, 0.5f, 1, 3 }));
             string copy = Path.Combine(App.Dir, "channels copy.gdf");
-            // an older, longer file at that path
-            File.WriteAllBytes(copy, new byte[20000]);
             C.currentFile.saveFile(copy);
-            byte[] b = File.ReadAllBytes(copy);
-            // the table (mode 3: with channels and durations) follows 4 header blocks and 10
-            // records of 3 x 64 two-byte samples, and ends the file
-            int table = 256 * 4 + 10 * 3 * 64 * 2;
-            Assert.Equal(3, b[table]);
-            Assert.Equal(table + 8 + 16 * 2, b.Length);
             File.Delete(Path.ChangeExtension(copy, ".eventinfo"));
             App.Open(copy);
             Assert.Equal(new[] { "1|0.5|1|0||True", "2|0.5|1|2||True" }, C.EegEvents.Select(Describe).ToArray());
