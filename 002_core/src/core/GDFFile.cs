@@ -365,7 +365,7 @@ namespace core
             loadingWindow.setProgressText("Loading additional event data");
             readAdditionalFile(additionalFilePath);
 
-            loadingWindow.Hide();
+            loadingWindow.Close();
             loadingWindow = null;
 
 
