@@ -564,7 +564,7 @@ namespace doctor_ui
             Signal signal;
 
             // If loading the montage or listing the file's signals throws, the catch block
-            // rebuilds the montage as one trace per recorded signal.
+            // rebuilds the montage as one trace per recorded signal, or empty with no file open.
             try
             {
                 montageLabelComboBox.Text = montageLabel;
@@ -582,6 +582,7 @@ namespace doctor_ui
                 // generate a one-to-one montage from regular signals
                 montage = new Montage();
                 System.Console.WriteLine("Chyba pri nacitani montaze, generovani puvodnich signalu.");
+                if (this.core.currentFile != null)
                 foreach (Signal item in this.core.currentFile.getSignals())
                 {
                     signal = item;

@@ -103,9 +103,10 @@ namespace core
         /// </summary>
         private Int64 numberOfDataRecords;
         /// <summary>
-        /// The duration of a block
+        /// The duration of a block in seconds: numerator and denominator
         /// </summary>
         private uint durationOfADataRecord;
+        private uint durationOfADataRecordDenominator;
         /// <summary>
         /// number of signals
         /// </summary>
@@ -140,7 +141,7 @@ namespace core
 
         public DateTime getEndOfRecord()
         {
-            return startdateAndTimeOfRecording.AddSeconds(getLength());
+            return startdateAndTimeOfRecording.AddSeconds(numberOfDataRecords * (double)durationOfADataRecord / durationOfADataRecordDenominator);
         }
 
         public int getLength()
@@ -230,6 +231,7 @@ namespace core
             version = charArrayToString(gdf_version);
             patientID = charArrayToString(patient_ID);
             durationOfADataRecord = BitConverter.ToUInt32(durationOfADataRecordInput, 0);
+            durationOfADataRecordDenominator = BitConverter.ToUInt32(durationOfADataRecordInput, 4);
             numberOfDataRecords = BitConverter.ToInt64(numberOfDataRecordsInput, 0);
             headerLength = BitConverter.ToUInt16(headerLengthInput, 0);
             startdateAndTimeOfRecordingInt = BitConverter.ToUInt64(startdateAndTimeOfRecordingInput, 0);
