@@ -271,7 +271,7 @@ namespace doctor_ui
         {
             EEGEvent ev = EventControler.getControler().currentEvent;
             if (ev == null) return;
-            string sep = CONSTANT.DefaultMontageLabelSerarator;
+            string sep = CONSTANT.DefaultMontageLabelSeparator;
             int i = ev.Note.LastIndexOf(sep);
             string prefix = i < 0 ? "" : ev.Note.Substring(0, i + sep.Length);
             Form f = new Form { Text = "Edit Note", ClientSize = new Size(400, 60), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent };

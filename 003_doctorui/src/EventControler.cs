@@ -280,9 +280,9 @@ namespace doctor_ui
                 #region Id
                 // Note becomes montage label, separator, first trace ID and, for several signals,
                 // " - " and the last trace ID, then a separator and the user's text, which is kept.
-                int userText = current_event.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
-                string text = userText < 0 ? "" : current_event.Note.Substring(userText + CONSTANT.DefaultMontageLabelSerarator.Length);
-                current_event.Note = core.activeMontage.Label + CONSTANT.DefaultMontageLabelSerarator;
+                int userText = current_event.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
+                string text = userText < 0 ? "" : current_event.Note.Substring(userText + CONSTANT.DefaultMontageLabelSeparator.Length);
+                current_event.Note = core.activeMontage.Label + CONSTANT.DefaultMontageLabelSeparator;
                 if (current_event.Signals.Length > 0)
                 {
                     MontageSignal monsig = core.activeMontage.trace_list.Find(ms => ms.signal == current_event.Signals[0]);
@@ -290,10 +290,10 @@ namespace doctor_ui
                     if (current_event.Signals.Length > 1)
                     {
                         MontageSignal monsig2 = core.activeMontage.trace_list.Find(ms => ms.signal == current_event.Signals[current_event.Signals.Length - 1]);
-                        current_event.Note += " - " + monsig2.traceID + CONSTANT.DefaultMontageLabelSerarator;
+                        current_event.Note += " - " + monsig2.traceID + CONSTANT.DefaultMontageLabelSeparator;
                     }
                     else
-                        current_event.Note += CONSTANT.DefaultMontageLabelSerarator;
+                        current_event.Note += CONSTANT.DefaultMontageLabelSeparator;
                 }
                 current_event.Note += text;
                 #endregion

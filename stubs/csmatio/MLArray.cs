@@ -1,5 +1,5 @@
 // Stand-in for the csmatio MAT-file library (not served): the MLArray base type with the members
-// that 002_core/src/csmatio/types/MLCell.cs and core.Matfile call.
+// that core/src/csmatio/types/MLCell.cs and core.Matfile call.
 namespace csmatio.types
 {
     public class MLArray

@@ -180,7 +180,7 @@ namespace core {
             writter.Write(convertToByteArr(dimensions.Length * DataTypeLength(mDataTypes.miINT32), 4));
 
             foreach (int d in dimensions) {
-                writter.Write(convertToByteArr((int)d, 4));
+                writter.Write(convertToByteArr(d, 4));
             }
 
         }
@@ -321,7 +321,7 @@ namespace core {
             return output;
         }
 
-        private char[] splitArray2(char[] output, int start) {
+        private char[] splitCharArray(char[] output, int start) {
             byte[] all = ReadByteArrayFromFile(start, output.Length);
             for (int i = 0; i < output.Length; i++)
                 output[i] = (char)all[i];
@@ -342,7 +342,7 @@ namespace core {
 
                 byte[] all = new byte[buffer_length];
 
-                br.BaseStream.Position = (long)(start);
+                br.BaseStream.Position = start;
                 // Near the end of the file, ReadBytes returns fewer bytes. The rest of the buffer
                 // stays zero.
                 all = br.ReadBytes(buffer_length);

@@ -201,8 +201,8 @@ namespace core
             byte[] durationOfADataRecordInput = new byte[8];
             byte[] numberOfSignalsInput = new byte[2];
 
-            gdf_version = splitArray2(gdf_version, 0);
-            patient_ID = splitArray2(patient_ID, 8);
+            gdf_version = splitCharArray(gdf_version, 0);
+            patient_ID = splitCharArray(patient_ID, 8);
 
             patient_weight = splitArray(patient_weight, 84);
             patient_height = splitArray(patient_height, 85);
@@ -237,7 +237,7 @@ namespace core
             startdateAndTimeOfRecordingInt = BitConverter.ToUInt64(startdateAndTimeOfRecordingInput, 0);
 
             double tempDateTime = 0;
-            tempDateTime += ((double)startdateAndTimeOfRecordingInt / Math.Pow(2, 32) - 719529) * 24 * 60 * 60;
+            tempDateTime += (startdateAndTimeOfRecordingInt / Math.Pow(2, 32) - 719529) * 24 * 60 * 60;
             startdateAndTimeOfRecording = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
             startdateAndTimeOfRecording = startdateAndTimeOfRecording.AddSeconds(Math.Max(tempDateTime, 0));
 
@@ -279,9 +279,9 @@ namespace core
                 Byte[] signalNumberOfSamples = new Byte[4];
                 Byte[] typeOfData = new Byte[4];
 
-                label = splitArray2(label, 256 + 16 * (i - 1));
-                typeOfTransducer = splitArray2(typeOfTransducer, 256 + 16 * numberOfSignals + 80 * (i - 1));
-                physicalDimension = splitArray2(physicalDimension, 256 + 96 * numberOfSignals + 6 * (i - 1));
+                label = splitCharArray(label, 256 + 16 * (i - 1));
+                typeOfTransducer = splitCharArray(typeOfTransducer, 256 + 16 * numberOfSignals + 80 * (i - 1));
+                physicalDimension = splitCharArray(physicalDimension, 256 + 96 * numberOfSignals + 6 * (i - 1));
 
                 physicalDimensionCode = splitArray(physicalDimensionCode, 256 + 102 * numberOfSignals + 2 * (i - 1));
                 physicalMinimum = splitArray(physicalMinimum, 256 + 104 * numberOfSignals + 8 * (i - 1));
@@ -681,7 +681,7 @@ namespace core
 
         private void readEvents(uint offset)
         {
-            startOfEventSection = (uint)offset;
+            startOfEventSection = offset;
             Byte[] numberOfEvents = new Byte[1];
             Byte[] numberOfNonTimeEvents = new Byte[3];
             Byte[] eventSampleRate = new Byte[4];
@@ -692,7 +692,7 @@ namespace core
 
             int mode = numberOfEvents[0];
             ushort pocetEventu =BitConverter.ToUInt16(numberOfNonTimeEvents,0);
-            samplerateAssociatedWithEventPositions = (float)BitConverter.ToSingle(eventSampleRate, 0);
+            samplerateAssociatedWithEventPositions = BitConverter.ToSingle(eventSampleRate, 0);
             // Without an event table, events are stored at the signals' rate (samples per second).
             if (samplerateAssociatedWithEventPositions == 0) samplerateAssociatedWithEventPositions = signals[0].SamplesPerRecord;
 
@@ -705,10 +705,10 @@ namespace core
                 Byte[] Type = new Byte[2];
                 Byte[] Trace = new Byte[2];
                 Byte[] Duration = new Byte[4];
-                Position = splitArray(Position, (int)((uint)offset + 8 + 4 * i));
-                Type = splitArray(Type, (int)((uint)offset + 8 + pocetEventu * 4 + 2 * i));
-                Trace = splitArray(Trace, (int)((uint)offset + 8 + pocetEventu * 6 + 2 * i));
-                Duration = splitArray(Duration, (int)((uint)offset + 8 + pocetEventu * 8 + 4 * i));
+                Position = splitArray(Position, (int)(offset + 8 + 4 * i));
+                Type = splitArray(Type, (int)(offset + 8 + pocetEventu * 4 + 2 * i));
+                Trace = splitArray(Trace, (int)(offset + 8 + pocetEventu * 6 + 2 * i));
+                Duration = splitArray(Duration, (int)(offset + 8 + pocetEventu * 8 + 4 * i));
 
                 UInt32 position = BitConverter.ToUInt32(Position, 0);
                 ushort type = BitConverter.ToUInt16(Type, 0);
@@ -717,8 +717,8 @@ namespace core
                 EEGEvent ev = new EEGEvent();
 
                 ev.ID = core.EegEvents.Count + 1;
-                ev.Position = (float)position / samplerateAssociatedWithEventPositions;
-                ev.Duration = (float)duration / samplerateAssociatedWithEventPositions;
+                ev.Position = position / samplerateAssociatedWithEventPositions;
+                ev.Duration = duration / samplerateAssociatedWithEventPositions;
                 if (trace <= signals.Length && trace>0)
                 {
                     ev.addSignal(signals[trace - 1]);
@@ -805,7 +805,7 @@ namespace core
             }
         }
 
-        private Byte[] ReadByteArrayFromFile2()
+        private Byte[] ReadWholeFile()
         {
             Byte[] output = null;
             // Open read-only 
@@ -852,7 +852,7 @@ namespace core
 
 
             }
-            Array.Copy(binary_buffer, (int)(start - buffer_start), data, 0, (int)data.Length);
+            Array.Copy(binary_buffer, (int)(start - buffer_start), data, 0, data.Length);
 
 
             return data;
@@ -902,7 +902,7 @@ namespace core
             }
             return output;
         }
-        private Char[] splitArray2(Char[] output, int start)
+        private Char[] splitCharArray(Char[] output, int start)
         {
             Byte[] input = ReadByteArrayFromFile(start, output.Length);
 
@@ -979,7 +979,7 @@ namespace core
 
                 int mode = mode_input[0];
                 ushort numberOfEvents = BitConverter.ToUInt16(numberOfEvents_input, 0);
-                samplerateAssociatedWithEventPositions = (float)BitConverter.ToSingle(eventSampleRate, 0);
+                samplerateAssociatedWithEventPositions = BitConverter.ToSingle(eventSampleRate, 0);
             core.addToHistory(numberOfEvents + " events found.");
                 int prevus = 0;
                 int pocetVsech = 0;
@@ -987,7 +987,7 @@ namespace core
                 for (int k = 0; k < numberOfEvents; k++)
                 {
                     Byte[] pomByte = new Byte[2];
-                    pomByte = splitArray(pomByte, (int)(8 + numberOfEvents * 12 + 2 * k));
+                    pomByte = splitArray(pomByte, 8 + numberOfEvents * 12 + 2 * k);
                     pocSignals = BitConverter.ToUInt16(pomByte, 0);
                     pocetVsech += pocSignals;
                 }
@@ -1001,12 +1001,12 @@ namespace core
 
                     Byte[] Text_offset = new Byte[2];
                     Byte[] numberOfSignals1 = new Byte[2];
-                    Position = splitArray(Position, (int)(8 + 4 * k));
-                    Type = splitArray(Type, (int)(8 + numberOfEvents * 4 + 2 * k));
-                    Trace = splitArray(Trace, (int)(8 + numberOfEvents * 6 + 2 * k));
-                    Duration = splitArray(Duration, (int)(8 + numberOfEvents * 8 + 4 * k));
-                    Text_offset = splitArray(Text_offset, (int)(8 + numberOfEvents * 12 + 2 * k));
-                    numberOfSignals1 = splitArray(numberOfSignals1, (int)(8 + numberOfEvents * 6 + 2 * k));
+                    Position = splitArray(Position, 8 + 4 * k);
+                    Type = splitArray(Type, 8 + numberOfEvents * 4 + 2 * k);
+                    Trace = splitArray(Trace, 8 + numberOfEvents * 6 + 2 * k);
+                    Duration = splitArray(Duration, 8 + numberOfEvents * 8 + 4 * k);
+                    Text_offset = splitArray(Text_offset, 8 + numberOfEvents * 12 + 2 * k);
+                    numberOfSignals1 = splitArray(numberOfSignals1, 8 + numberOfEvents * 6 + 2 * k);
 
                     UInt32 position = BitConverter.ToUInt32(Position, 0);
                     ushort type = BitConverter.ToUInt16(Type, 0);
@@ -1016,7 +1016,7 @@ namespace core
                     ushort textLength = BitConverter.ToUInt16(numberOfSignals1, 0);
 
 
-                    EEGEvent ev = findEvent((float)position / samplerateAssociatedWithEventPositions, (float)duration / samplerateAssociatedWithEventPositions, type);
+                    EEGEvent ev = findEvent(position / samplerateAssociatedWithEventPositions, duration / samplerateAssociatedWithEventPositions, type);
                     if (ev != null)
                     {
                         ev.clearSignals();
@@ -1029,11 +1029,11 @@ namespace core
                     {
 
                         Byte[] traceIndex = new Byte[2];
-                        traceIndex = splitArray(traceIndex, (int)(8 + numberOfEvents * 16 + prevus + 2 * l));
+                        traceIndex = splitArray(traceIndex, 8 + numberOfEvents * 16 + prevus + 2 * l);
                         ushort val = BitConverter.ToUInt16(traceIndex, 0);
                         if (val > 0 && ev != null)
                         {
-                            ev.montageTraceIndexes.Add((int)val);
+                            ev.montageTraceIndexes.Add(val);
                         }
 
                         if (val > 0 && val <= signals.Length)
@@ -1053,7 +1053,7 @@ namespace core
                     prevus += pocSignals * 2;
                     Byte[] pomInput = new Byte[textLength];
                     Char[] pomInput2 = new Char[textLength];
-                    pomInput = splitArray(pomInput, (int)(pocetVsech * 2 + i + 8 + numberOfEvents * 16));
+                    pomInput = splitArray(pomInput, pocetVsech * 2 + i + 8 + numberOfEvents * 16);
                     i += textLength;
                     pomInput2 = System.Text.Encoding.Default.GetString(pomInput).ToCharArray();
                     if (ev != null)
@@ -1197,7 +1197,7 @@ namespace core
 
             for (int i = start; i < arr.Length && i - start <= length; i++)
             {
-                file.Write(arr[(int)i]);
+                file.Write(arr[i]);
 
             }
         }

@@ -105,7 +105,7 @@ namespace core
                 a += this[i];
             }
 
-            return a / (float)Length;
+            return a / Length;
         }
 
         public override float Min()

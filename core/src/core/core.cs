@@ -327,12 +327,10 @@ namespace core
                 // montage. Requires currentFile.
                 sigs = currentFile.getSignals();
                 List<Signal> sigList = sigs.ToList<Signal>();
-                MontageSignal ms;
                 foreach (Montage m in Settings.montage_list)
                 {
-                    foreach (MontageSignal mSig in m.trace_list)
+                    foreach (MontageSignal ms in m.trace_list)
                     {
-                        ms = mSig;
                         if (ms.signal != null)
                         {
                             sigList.Add(ms.signal);
@@ -346,10 +344,8 @@ namespace core
             {
                 List<Signal> sigList = new List<Signal>();
 
-                MontageSignal ms;
-                foreach (MontageSignal msig in activeMontage.trace_list)
+                foreach (MontageSignal ms in activeMontage.trace_list)
                 {
-                    ms = msig;
                     // Null montage signals are added as they are. Returns null when no montage is
                     // active.
                     sigList.Add(ms.signal);
@@ -365,12 +361,10 @@ namespace core
             if (activeMontage != null)
             {
                 List<Signal> sigList = new List<Signal>();
-                MontageSignal ms;
                 try
                 {
-                    foreach (MontageSignal msig in activeMontage.trace_list)
+                    foreach (MontageSignal ms in activeMontage.trace_list)
                     {
-                        ms = msig;
                         // A null signal ends the loop at the catch. Signals collected before it
                         // are still returned.
                         if (ms.signal.active)

@@ -393,7 +393,7 @@ namespace EEG
         /// </summary>
         private void loadMontages()
         {
-            bool pustit = false;
+            bool hasInitialMontage = false;
                             loadingWindow = new MyLoadingWindow();
                             loadingWindow.setWindowLabel("Generating montages");
                             loadingWindow.setProgressText("Loading file headers");
@@ -402,13 +402,13 @@ namespace EEG
             if (Settings.montage_list.Count == 0)
             {
                 Settings.generateInitialMontage();
-                pustit = true;
+                hasInitialMontage = true;
                                         loadingWindow.addToProgressBar(20);
             }
             if (Settings.montage_list.Count > 0)
             {
                 int percentStep = 100/Settings.montage_list.Count;
-                if (!pustit)
+                if (!hasInitialMontage)
                 {
                     // An existing montage labelled DefaultInitialMontageLabel counts as the
                     // initial one, so none is generated.
@@ -416,11 +416,11 @@ namespace EEG
                     {
                         if (mont.Label == CONSTANT.DefaultInitialMontageLabel)
                         {
-                            pustit = true;
+                            hasInitialMontage = true;
                             break;
                         }
                     }
-                    if (!pustit)
+                    if (!hasInitialMontage)
                     {
                         Settings.generateInitialMontage();
                         loadingWindow.addToProgressBar(20);
@@ -431,12 +431,12 @@ namespace EEG
                             loadingWindow.addToProgressBar(5);
                 Settings.montage_list[0].updateMontageLabels();
                             loadingWindow.addToProgressBar(45);
-                int min = Settings.montage_list.Count;
+                int montageCount = Settings.montage_list.Count;
                 // Tests run only when there is more than one montage. A failing montage is
                 // deactivated, not removed.
-                if (min > 1)
+                if (montageCount > 1)
                 {
-                    for (int i = 0; i < min; i++)
+                    for (int i = 0; i < montageCount; i++)
                     {
                         string s = "";
                         if (!Settings.montage_list[i].performTest(out s))

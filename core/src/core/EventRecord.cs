@@ -150,7 +150,7 @@ namespace core
                 DateTime resultTime = this.core.currentFile.StartDateTime;
                 // The position is rounded to whole milliseconds before it is added, e.g. 12.3456 s
                 // becomes 12.346 s, which is 12346 ms.
-                TimeSpan eventPosition = new System.TimeSpan(0, 0, 0, 0, (int)(Math.Round(((double)ev.Position), 3) * 1000));
+                TimeSpan eventPosition = new System.TimeSpan(0, 0, 0, 0, (int)(Math.Round(ev.Position, 3) * 1000));
                 resultTime = resultTime.Add(eventPosition);
                 // D2 is only a minimum width: 5 ms prints as "05" and 346 ms as "346".
                 String messageResult = String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D2}", resultTime.Hour, resultTime.Minute, resultTime.Second, resultTime.Millisecond);
@@ -337,18 +337,18 @@ namespace core
                             channelsName = core.activeMontage.getSignals()[channelsID[0] - 1].label + " - " + core.activeMontage.getSignals()[channelsID[1] - 1].label;
                             //zpracování poznámky
                             //poznámka začíná umístěním montáže, ve které bude událost zobrazena
-                            int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
+                            int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
                             // Whatever follows the last separator, or the whole note when it has
                             // none, is treated as the user's own text and is carried over.
-                            index += CONSTANT.DefaultMontageLabelSerarator.Length;
+                            index += CONSTANT.DefaultMontageLabelSeparator.Length;
                             String pomLabel;
-                            if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
+                            if (index < CONSTANT.DefaultMontageLabelSeparator.Length)
                                 pomLabel = ev.Note;
                             else
                                 pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                             // The note is rebuilt as montage label, separator, channel labels,
                             // separator, user text.
-                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSerarator + core.activeMontage.getSignals()[channelsID[0] - 1].label + " - " + core.activeMontage.getSignals()[channelsID[1] - 1].label + CONSTANT.DefaultMontageLabelSerarator + pomLabel;
+                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + core.activeMontage.getSignals()[channelsID[0] - 1].label + " - " + core.activeMontage.getSignals()[channelsID[1] - 1].label + CONSTANT.DefaultMontageLabelSeparator + pomLabel;
                         }
                     }
                     catch (Exception)
@@ -367,16 +367,16 @@ namespace core
                         //Vymazání dříve zadaných kanálů
                         //zpracování poznámky
                         //poznámka začíná umístěním montáže, ve které bude událost zobrazena
-                        int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
-                        index += CONSTANT.DefaultMontageLabelSerarator.Length;
+                        int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
+                        index += CONSTANT.DefaultMontageLabelSeparator.Length;
                         String pomLabel;
-                        if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
+                        if (index < CONSTANT.DefaultMontageLabelSeparator.Length)
                             pomLabel = ev.Note;
                         else
                             pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                         // The channel part is dropped from the note; only the montage label and
                         // the user text remain.
-                        ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSerarator + pomLabel;
+                        ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + pomLabel;
                     }
                     else
                     {
@@ -401,14 +401,14 @@ namespace core
                             channelsName = core.activeMontage.getSignals()[channelsID[0] - 1].label;
                             //zpracování poznámky
                             //poznámka začíná umístěním montáže, ve které bude událost zobrazena
-                            int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSerarator);
-                            index += CONSTANT.DefaultMontageLabelSerarator.Length;
+                            int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
+                            index += CONSTANT.DefaultMontageLabelSeparator.Length;
                             String pomLabel;
-                            if (index < CONSTANT.DefaultMontageLabelSerarator.Length)
+                            if (index < CONSTANT.DefaultMontageLabelSeparator.Length)
                                 pomLabel = ev.Note;
                             else
                                 pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
-                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSerarator + core.activeMontage.getSignals()[channelsID[0] - 1].label + CONSTANT.DefaultMontageLabelSerarator + pomLabel;
+                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + core.activeMontage.getSignals()[channelsID[0] - 1].label + CONSTANT.DefaultMontageLabelSeparator + pomLabel;
                         }
                         catch (Exception)
                         {

@@ -126,7 +126,7 @@ namespace core
         /// </summary>
         public void getMontageInfo()
         {
-            int i = Note.IndexOf(CONSTANT.DefaultMontageLabelSerarator);
+            int i = Note.IndexOf(CONSTANT.DefaultMontageLabelSeparator);
             if (i < 0) return;
             montage = Note.Substring(0, i);
             Montage m = Settings.montage_list.Find(mo => mo.Label == montage);

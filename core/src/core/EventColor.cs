@@ -222,7 +222,7 @@ namespace core
             opacity = o;
             // The current RGB is kept and only alpha changes. The int overload stores o as is,
             // with no fraction scaling.
-            setColor(System.Drawing.Color.FromArgb((byte)opacity, (byte)color.R, (byte)color.G, (byte)color.B));
+            setColor(System.Drawing.Color.FromArgb((byte)opacity, color.R, color.G, color.B));
         }
         public void setOpacity(float o)
         {
@@ -234,7 +234,7 @@ namespace core
             {
                 opacity = o;
             }
-            setColor(System.Drawing.Color.FromArgb((byte)opacity, (byte)color.R, (byte)color.G, (byte)color.B));
+            setColor(System.Drawing.Color.FromArgb((byte)opacity, color.R, color.G, color.B));
         }
         public void setColor(System.Drawing.Color c)
         {

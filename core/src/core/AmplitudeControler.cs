@@ -36,7 +36,7 @@ namespace core
 
             // Values are produced in ascending order, so the sort keeps this middle index pointing
             // at the middle value. current_index is 0 until SetDefault runs.
-            default_index = (int)values.Count / 2;
+            default_index = values.Count / 2;
 
             values.Sort();
 

@@ -92,7 +92,7 @@ namespace core {
             if ((id < 0) ) return null;
             if (id > getSignals().Count() - 1) return null;
 
-            return getSignals()[id] as Signal;
+            return getSignals()[id];
         }
 
         public List<EEGEvent> getEvents() {

@@ -234,7 +234,7 @@ namespace core
             byte[] buffer = new byte[length];
 
             // Byte offset of the sample; for example, sample 100 with 4-byte data starts at 400.
-            int start = (int)(samplePosition * length);
+            int start = samplePosition * length;
             retValue = readValue(start, buffer.Length);
 
             return retValue;
@@ -425,7 +425,7 @@ namespace core
                 a += this[i];
             }
 
-            return a / (float)Length;
+            return a / Length;
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace core
                     // and value 64. The division is integer, so 250/4 gives 62.
                     if (decvalue > 0.0)
                     {
-                        float cas = (float)s.SamplesPerRecord * core.timeScale;
+                        float cas = s.SamplesPerRecord * core.timeScale;
                         int interval = (int)(cas / decvalue);
 
                         // Keeps the later division from dividing by zero when decvalue exceeds the
@@ -93,7 +93,7 @@ namespace core
 
                     if (decvalue > 0.0)
                     {
-                        float cas = (float)s.SamplesPerRecord * core.timeScale;
+                        float cas = s.SamplesPerRecord * core.timeScale;
                         int interval = (int)(cas / decvalue);
 
                         if (interval < 1) { interval = 1; }                        

@@ -306,17 +306,17 @@ namespace core
             // The note becomes label, separator, first signal ID, then either " - " plus the last
             // ID and a separator, or just a separator. Signals 3 to 7 give label, separator, "3 -
             // 7", separator.
-            ev.Note = this.core.activeMontage.Label + CONSTANT.DefaultMontageLabelSerarator;
+            ev.Note = this.core.activeMontage.Label + CONSTANT.DefaultMontageLabelSeparator;
             if (ev.Signals.Length > 0)
             {
                 ev.Note = ev.Note + ev.Signals[0].ID;
                 if (ev.Signals.Length > 1)
                 {
-                    ev.Note += " - " + ev.Signals[ev.Signals.Length-1].ID + CONSTANT.DefaultMontageLabelSerarator;
+                    ev.Note += " - " + ev.Signals[ev.Signals.Length-1].ID + CONSTANT.DefaultMontageLabelSeparator;
                 }
                 else
                 {
-                    ev.Note += CONSTANT.DefaultMontageLabelSerarator;
+                    ev.Note += CONSTANT.DefaultMontageLabelSeparator;
                 }
             }
 

@@ -124,7 +124,7 @@ namespace core
                 return "Full";
             }
         }
-        public static string DefaultMontageLabelSerarator
+        public static string DefaultMontageLabelSeparator
         {
             get
             {
