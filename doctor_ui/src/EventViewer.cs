@@ -424,9 +424,8 @@ namespace doctor_ui
         private void dataGridViewDataMouseClick(object sender, DataGridViewCellEventArgs e)
         {
             core = global::core.Core.getCore();
-            DataGridViewCellEventArgs mouseClick = e as DataGridViewCellEventArgs;
             // Column 0 is the "Goto" button column.
-            if (mouseClick.ColumnIndex == 0)
+            if (e.ColumnIndex == 0)
             {
                 DataGridView dgv = (DataGridView)sender;
                 core.EventRecord er = (core.EventRecord)bs.Current;
@@ -601,7 +600,7 @@ namespace doctor_ui
 
                                     if (er.channelsID[1] == 0)
                                     {
-                                        core.Signal s = (core.Signal)core.activeMontage.getSignals()[er.channelsID[0] - 1];
+                                        core.Signal s = core.activeMontage.getSignals()[er.channelsID[0] - 1];
                                         if (!core.EegEvents[index].containsSignal(s))
                                             core.EegEvents[index].addSignal(s);
                                     }
@@ -609,7 +608,7 @@ namespace doctor_ui
                                     {
                                         for (int i = er.channelsID[0]; i <= er.channelsID[1]; i++)
                                         {
-                                            core.Signal s = (core.Signal)core.activeMontage.getSignals()[i - 1];
+                                            core.Signal s = core.activeMontage.getSignals()[i - 1];
                                             if (!core.EegEvents[index].containsSignal(s))
                                                 core.EegEvents[index].addSignal(s);
                                         }

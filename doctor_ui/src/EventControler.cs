@@ -285,12 +285,12 @@ namespace doctor_ui
                 current_event.Note = core.activeMontage.Label + CONSTANT.DefaultMontageLabelSeparator;
                 if (current_event.Signals.Length > 0)
                 {
-                    MontageSignal monsig = core.activeMontage.trace_list.Find(ms => ms.signal == current_event.Signals[0]);
-                    current_event.Note += monsig.traceID;
+                    MontageSignal firstTrace = core.activeMontage.trace_list.Find(ms => ms.signal == current_event.Signals[0]);
+                    current_event.Note += firstTrace.traceID;
                     if (current_event.Signals.Length > 1)
                     {
-                        MontageSignal monsig2 = core.activeMontage.trace_list.Find(ms => ms.signal == current_event.Signals[current_event.Signals.Length - 1]);
-                        current_event.Note += " - " + monsig2.traceID + CONSTANT.DefaultMontageLabelSeparator;
+                        MontageSignal lastTrace = core.activeMontage.trace_list.Find(ms => ms.signal == current_event.Signals[current_event.Signals.Length - 1]);
+                        current_event.Note += " - " + lastTrace.traceID + CONSTANT.DefaultMontageLabelSeparator;
                     }
                     else
                         current_event.Note += CONSTANT.DefaultMontageLabelSeparator;

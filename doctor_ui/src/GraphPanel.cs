@@ -358,7 +358,7 @@ namespace doctor_ui
             // The plot height is split into equal bands with each baseline at the band's middle.
             // Example: winHeight 600 and 4 signals give bands of 150 and baselines at 75, 225, 375
             // and 525.
-            double top = ((double)winHeight / (double)signals.Length);
+            double top = ((double)winHeight / signals.Length);
             for (int i = 0; i < signals.Length; i++)
             {
                 core.Signal signal = signals[i];
@@ -381,7 +381,7 @@ namespace doctor_ui
         {
 
             core.Signal[] signals = core.getActiveSignals();
-            float top = ((float)winHeight / (float)signals.Length);
+            float top = ((float)winHeight / signals.Length);
 
             Console.WriteLine("==============================================");
             Console.WriteLine("SIGNAL OSY");
@@ -395,7 +395,7 @@ namespace doctor_ui
                 // Baselines are recomputed the same way as in createNewView, and the GL canvas is
                 // resized to the new view.
                 signals[i].osa = (int)Math.Truncate((top / 2 + top * i));
-                signals[i].panelVyska = (double)top;
+                signals[i].panelVyska = top;
             }
             openGLControl1.Size = new System.Drawing.Size((int)winWidth, (int)(winHeight + OpenGLHeightOffset));
             leftContext.Invalidate();
@@ -795,7 +795,7 @@ namespace doctor_ui
                 float hard_stop = o + r;
                 if (hard_stop > signals[i].records.Length)
                 {
-                    hard_stop = (float)signals[i].records.Length;
+                    hard_stop = signals[i].records.Length;
                 }
 
                 int inverseHelper = 1;
@@ -807,7 +807,7 @@ namespace doctor_ui
                 float calcValue = (float)(signals[i].normalizeAmp * signals[i].ampScale * core.ampScale);
                 // Colours are taken by the same index i, so trace_list must be in the order
                 // returned by getActiveSignals.
-                gl.Color((float)(core.activeMontage.trace_list[i].color.R) / 255.0f, (float)(core.activeMontage.trace_list[i].color.G) / 255.0f, (float)core.activeMontage.trace_list[i].color.B / 255.0f);
+                gl.Color(core.activeMontage.trace_list[i].color.R / 255.0f, core.activeMontage.trace_list[i].color.G / 255.0f, core.activeMontage.trace_list[i].color.B / 255.0f);
 
                 for (int j = (int)o; j < hard_stop; j += skip)
                 {

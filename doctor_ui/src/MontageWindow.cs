@@ -713,9 +713,9 @@ namespace doctor_ui
             MontageSignal mSignal;
             foreach (MontageSignal item in montage.trace_list)
             {
-                mSignal = new MontageSignal(item.traceID, item.id, (item as MontageFormula).formula, item.label);
-                if ((item as MontageFormula).signal != null)
-                    (mSignal as MontageFormula).signal = (item as MontageFormula).signal;
+                mSignal = new MontageSignal(item.traceID, item.id, item.formula, item.label);
+                if (item.signal != null)
+                    mSignal.signal = item.signal;
                 mSignal.needCompute = item.needCompute;
                 mSignal.setColor(item.color);
                 m.addTrace(mSignal);
@@ -725,8 +725,8 @@ namespace doctor_ui
             foreach (MacroFormula item in montage.macro_list)
             {
                 mFormula = new MacroFormula(item);
-                if ((item as MontageFormula).signal != null)
-                    (mFormula as MontageFormula).signal = (item as MontageFormula).signal;
+                if (item.signal != null)
+                    mFormula.signal = item.signal;
                 m.addMacro(mFormula);
             }
 

@@ -11,14 +11,14 @@ namespace doctor_ui
     /// </summary>
     public class EegEventPanel : Panel
     {
-        private Timer Wriggler = new Timer();
+        private Timer refreshTimer = new Timer();
 
         public EegEventPanel()
         {
-            Wriggler.Tick += new EventHandler(TickHandler);
+            refreshTimer.Tick += new EventHandler(TickHandler);
             // Refresh period of 500 ms. The timer is never started here, so the refresh only runs
             // if something else calls Start.
-            Wriggler.Interval = 500;
+            refreshTimer.Interval = 500;
         }
 
         protected void TickHandler(object sender, EventArgs e)
