@@ -58,13 +58,13 @@ namespace technical_ui
             initializeView();
             Signal[] signals = core.getActiveSignals();
             if (signals == null) return;
-            Filter50 pow = new Filter50();
+            Filter50 filter50 = new Filter50();
             foreach (Signal s in signals)
             {
                 int start = (int)(core.time_offset * s.SamplesPerRecord);
                 int end = Math.Min((int)((core.time_offset + core.timeScale) * s.SamplesPerRecord), s.records.Length);
                 if (end - start < 2) continue;
-                double[] data = new double[pow.IntPow2(pow.IntLog2(end - start))];
+                double[] data = new double[filter50.IntPow2(filter50.IntLog2(end - start))];
                 for (int i = start; i < end; i++) data[i - start] = s.records[i];
                 double[] re, im;
                 RealFourierTransformation fft = new RealFourierTransformation();
