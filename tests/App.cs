@@ -14,7 +14,7 @@ using Xunit;
 namespace EEG.Tests
 {
     /// <summary>
-    /// One GDF 2 channel for Gdf.Write: digital samples given by a function of the sample index.
+    /// One GDF 2 channel for App.Write: digital samples given by a function of the sample index.
     /// </summary>
     public class Channel
     {

@@ -11,8 +11,8 @@ using technical_ui;
 namespace EEG_APP
 {
     /// <summary>
-    /// Entry point starts Windows Forms; Main2 and Main3 are separate test routines that run only
-    /// when called.
+    /// Entry point starts Windows Forms; MatfileExportTest and SignalIntervalTest are separate test
+    /// routines that run only when called.
     /// </summary>
     internal static class Program
     {
@@ -45,7 +45,7 @@ namespace EEG_APP
         }
 
         [STAThread]
-        private static int Main2()
+        private static int MatfileExportTest()
         {
             Matfile f = new Matfile("C:/Users/Evnerex/Documents/MATLAB/export_test.mat");
             double[] dummy = new double[12];
@@ -69,7 +69,7 @@ namespace EEG_APP
             return 0;
         }
         [STAThread]
-        private static int Main3()
+        private static int SignalIntervalTest()
         {
             SignalInterval si = new SignalInterval();
             si.AddInterval(6, 7);
