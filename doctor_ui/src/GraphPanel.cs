@@ -369,7 +369,7 @@ namespace doctor_ui
                 //korektuji medián. aby mi signal nějak nepřeskakoval. Náhledově se mi to docela osvědčilo
                 float median = (float)signal.Median;
                 signal.records.CorrectPoint = (int)median;
-                signal.recalculateMeadian();
+                signal.recalculateMedian();
             }
         }
 

@@ -39,8 +39,7 @@ namespace core
             {
                 DateTime output = this.core.currentFile.StartDateTime;
                 output = output.AddMilliseconds(Math.Round(evnt.Position, 3) * 1000);               
-                string s = String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D3}", output.Hour, output.Minute, output.Second, output.Millisecond);
-                return s;
+                return String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D3}", output.Hour, output.Minute, output.Second, output.Millisecond);
             }
         }
 
@@ -55,8 +54,7 @@ namespace core
                 DateTime output = this.core.currentFile.StartDateTime;
                 output = output.AddMilliseconds(Math.Round(evnt.Duration, 3) * 1000);
                                 
-                string s = String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D3}", output.Hour, output.Minute, output.Second, output.Millisecond);
-                return s;                
+                return String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D3}", output.Hour, output.Minute, output.Second, output.Millisecond);
             }
         }
 

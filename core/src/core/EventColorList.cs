@@ -20,7 +20,6 @@ namespace core {
         public List<EventColor> List = new List<EventColor>();
 
         public void LoadEventColors() {
-            IList list = this;
             OnListChanged(this.resetEvent);
         }
         public EventColor this[int index] {

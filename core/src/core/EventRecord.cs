@@ -153,8 +153,7 @@ namespace core
                 TimeSpan eventPosition = new System.TimeSpan(0, 0, 0, 0, (int)(Math.Round(ev.Position, 3) * 1000));
                 resultTime = resultTime.Add(eventPosition);
                 // D2 is only a minimum width: 5 ms prints as "05" and 346 ms as "346".
-                String messageResult = String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D2}", resultTime.Hour, resultTime.Minute, resultTime.Second, resultTime.Millisecond);
-                return messageResult;
+                return String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D2}", resultTime.Hour, resultTime.Minute, resultTime.Second, resultTime.Millisecond);
             }
             set
             {
@@ -219,8 +218,7 @@ namespace core
                 DateTime resultTime = this.core.currentFile.StartDateTime;
                 TimeSpan eventPosition = new System.TimeSpan(0, 0, 0, 0, (int)(Math.Round(((double)ev.End), 3) * 1000));
                 resultTime = resultTime.Add(eventPosition);
-                String messageResult = String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D2}", resultTime.Hour, resultTime.Minute, resultTime.Second, resultTime.Millisecond);
-                return messageResult;
+                return String.Format("{0:D2}:{1:D2}:{2:D2}:{3:D2}", resultTime.Hour, resultTime.Minute, resultTime.Second, resultTime.Millisecond);
             }
         }
 

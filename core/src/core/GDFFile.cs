@@ -807,7 +807,6 @@ namespace core
 
         private Byte[] ReadWholeFile()
         {
-            Byte[] output = null;
             // Open read-only 
             FileStream fileToRead = new FileStream(fileName,
                 FileMode.Open,
@@ -816,9 +815,7 @@ namespace core
             BinaryReader binaryReader = new BinaryReader(fileToRead);
             fileBytes = new FileInfo(fileName).Length;
 
-            output = binaryReader.ReadBytes((int)fileBytes);
-
-            return output;
+            return binaryReader.ReadBytes((int)fileBytes);
         }
         /// <summary>
         /// start is ofset in bytes

@@ -194,7 +194,7 @@ namespace core
         /// <summary>
         /// The median is computed again when it is next read.
         /// </summary>
-        public void recalculateMeadian()
+        public void recalculateMedian()
         {
             median = null;
         }

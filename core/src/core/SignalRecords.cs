@@ -228,16 +228,12 @@ namespace core
         public virtual float readValueFromFile(int samplePosition, bool use_buffer = false, bool isRebuffing = false)
         {
             // vracia hodnotu signálu na danej pozícii v súbore
-            float retValue = 0;
-
             int length = (int)signal.getDataLength();
             byte[] buffer = new byte[length];
 
             // Byte offset of the sample; for example, sample 100 with 4-byte data starts at 400.
             int start = samplePosition * length;
-            retValue = readValue(start, buffer.Length);
-
-            return retValue;
+            return readValue(start, buffer.Length);
 
         }
 

@@ -337,8 +337,7 @@ namespace core
                         }
                     }
                 }
-                sigs = sigList.ToArray();
-                return sigs;
+                return sigList.ToArray();
             }
             if (activeMontage != null)
             {

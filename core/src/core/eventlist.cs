@@ -40,7 +40,6 @@ namespace core
 
         public void LoadEvents()
         {
-            IList l = this;
             OnListChanged(this.resetEvent);
         }
        
