@@ -42,7 +42,7 @@ namespace EEG.Tests
             Assert.Contains(C.amplitudeControler.Current.ToString(), dv.amplitudeLabel.Text);
 
             // Ctrl+wheel scales the trace under the pointer, the first one too
-            dv.emc.doMouseMove(gl, new MouseEventArgs(MouseButtons.None, 0, 100, C.getSignal(0).osa, 0));
+            dv.mouseControler.doMouseMove(gl, new MouseEventArgs(MouseButtons.None, 0, 100, C.getSignal(0).osa, 0));
             App.Key(dv, Keys.ControlKey);
             App.Wheel(gl, 120);
             App.Key(dv, Keys.ControlKey, true);
@@ -70,7 +70,7 @@ namespace EEG.Tests
                 Assert.InRange(traces[i].records[100, true], -600, 600);
                 Assert.Equal(i, gp.signalAtXY(200, traces[i].osa));
             }
-            dv.emc.doMouseMove(gl(dv), new MouseEventArgs(MouseButtons.None, 0, 200, traces[0].osa, 0));
+            dv.mouseControler.doMouseMove(gl(dv), new MouseEventArgs(MouseButtons.None, 0, 200, traces[0].osa, 0));
             Assert.EndsWith(" uV", dv.amplabel.Text);
             Assert.Equal(traces[0].records[gp.recordAtXY(traces[0], 200)] + " uV", dv.amplabel.Text);
         }

@@ -172,10 +172,10 @@ namespace EEG.Tests
             ShowList();
             dv.eventsBox.Checked = true;
             int y = C.getSignal(0).osa;
-            dv.emc.doMouseMove(this, new MouseEventArgs(MouseButtons.None, 0, 100, y, 0));
-            dv.emc.doMouseDown(this, new MouseEventArgs(MouseButtons.Left, 1, 100, y, 0));
-            dv.emc.doMouseMove(this, new MouseEventArgs(MouseButtons.Left, 0, 300, y, 0));
-            dv.emc.doMouseUp(this, new MouseEventArgs(MouseButtons.Left, 1, 300, y, 0));
+            dv.mouseControler.doMouseMove(this, new MouseEventArgs(MouseButtons.None, 0, 100, y, 0));
+            dv.mouseControler.doMouseDown(this, new MouseEventArgs(MouseButtons.Left, 1, 100, y, 0));
+            dv.mouseControler.doMouseMove(this, new MouseEventArgs(MouseButtons.Left, 0, 300, y, 0));
+            dv.mouseControler.doMouseUp(this, new MouseEventArgs(MouseButtons.Left, 1, 300, y, 0));
             Assert.Equal(4, grid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
             Assert.Equal("Full::", Row(3)[6]);
         }

@@ -29,9 +29,9 @@ namespace EEG.Tests
         private void Mouse(string what, MouseButtons b, float t, int trace)
         {
             MouseEventArgs e = new MouseEventArgs(b, 1, X(t), Y(trace), 0);
-            if (what == "move") dv.emc.doMouseMove(this, e);
-            if (what == "down") dv.emc.doMouseDown(this, e);
-            if (what == "up") dv.emc.doMouseUp(this, e);
+            if (what == "move") dv.mouseControler.doMouseMove(this, e);
+            if (what == "down") dv.mouseControler.doMouseDown(this, e);
+            if (what == "up") dv.mouseControler.doMouseUp(this, e);
         }
 
         /// <summary>

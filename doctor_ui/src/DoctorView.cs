@@ -16,10 +16,10 @@ namespace doctor_ui
 
         public GraphPanel graphPanel;
         public KeyboardControler keyControler;
-        public MouseControler emc;
+        public MouseControler mouseControler;
         public MontageWindow montageWindow;
         public EventViewer eventViewer;
-        public ContextMenu m = new ContextMenu();
+        public ContextMenu eventMenu = new ContextMenu();
 
         public CheckBox eventsBox = new CheckBox();
         public CheckBox quickEventManagementCheckBox = new CheckBox();
@@ -114,7 +114,7 @@ namespace doctor_ui
             graphPanel = new GraphPanel(graphHost, graphHost.ClientSize.Width, graphHost.ClientSize.Height, graphHost.ClientSize.Width);
             graphHost.Controls.Add(graphPanel);
             keyControler = new KeyboardControler(this);
-            emc = new MouseControler(this);
+            mouseControler = new MouseControler(this);
             addMontagesToMenu();
             updateManager();
         }

@@ -386,22 +386,22 @@ namespace doctor_ui
             }
         }
 
-        public void EditEvent(float newEnd, bool isMouse, MouseControler emc = null)
+        public void EditEvent(float newEnd, bool isMouse, MouseControler mouseControler = null)
         {
-            EditEvent(newEnd, isMouse, current_event, emc);
+            EditEvent(newEnd, isMouse, current_event, mouseControler);
         }
 
-        public void EditEvent(float newEnd, bool isMouse, EEGEvent evnt, MouseControler emc = null)
+        public void EditEvent(float newEnd, bool isMouse, EEGEvent evnt, MouseControler mouseControler = null)
         {
             if (evnt != null)
             {
-                // When isMouse is false, newEnd is a pixel X and needs emc to convert it; without
-                // emc nothing is changed.
+                // When isMouse is false, newEnd is a pixel X and needs mouseControler to convert it;
+                // without mouseControler nothing is changed.
                 if (!isMouse)
                 {
-                    if (emc != null)
+                    if (mouseControler != null)
                     {
-                        newEnd = emc.convertXYPositionToTimePosition((int)newEnd);
+                        newEnd = mouseControler.convertXYPositionToTimePosition((int)newEnd);
                     }
                     else { return; }
                 }
@@ -420,15 +420,15 @@ namespace doctor_ui
             }
         }
         
-        public void MoveEvent(float newStart, bool isMouse, EEGEvent evnt, MouseControler emc = null)
+        public void MoveEvent(float newStart, bool isMouse, EEGEvent evnt, MouseControler mouseControler = null)
         {
             if (evnt != null)
             {
                 if (!isMouse)
                 {
-                    if (emc != null)
+                    if (mouseControler != null)
                     {
-                        newStart = emc.convertXYPositionToTimePosition((int)newStart);
+                        newStart = mouseControler.convertXYPositionToTimePosition((int)newStart);
                     }
                     else { return; }
                 }

@@ -887,17 +887,17 @@ namespace doctor_ui
         /// </summary>
         private void paintMouseCursor()
         {
-            Point p = dv.emc.MousePosition;
+            Point p = dv.mouseControler.MousePosition;
             int distance = 20;
             int fineAdjust = 2;
 
-            int point = this.signalAtXY(dv.emc.MousePosition);
+            int point = this.signalAtXY(dv.mouseControler.MousePosition);
             int startPoint = 0;
             float desiredPosition = 0;
             if (point >= 0)
             {
                 core.Signal signal = core.getSignal(point);
-                startPoint = dv.emc.MousePosition.X;
+                startPoint = dv.mouseControler.MousePosition.X;
                 int currentPositionSignal = recordAtXY(signal, startPoint, false);
 
                 float position = signal.records[currentPositionSignal];

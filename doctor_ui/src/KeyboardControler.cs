@@ -40,7 +40,7 @@ namespace doctor_ui
             } else {
                 pressedKeys.Add((int)e.KeyCode);
                 pressedKey = (int)e.KeyCode;
-                selectedSignal = graphPanel.signalAtXY(doctorView.emc.MousePosition);
+                selectedSignal = graphPanel.signalAtXY(doctorView.mouseControler.MousePosition);
                 graphPanel.repaintGraph();
                 if (e.KeyValue == 36) { // home
                     core.time_offset = 0;

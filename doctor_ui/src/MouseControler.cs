@@ -180,25 +180,25 @@ namespace doctor_ui
                     {
                         // The menu items are built once and reused. Checking Count stops the Click
                         // handlers from being attached again on every right click.
-                        if ( doctorView.m.MenuItems.Count == 0)
+                        if ( doctorView.eventMenu.MenuItems.Count == 0)
                         {
                             MenuItem showDetails = new MenuItem("Show Details");
                             MenuItem editNote = new MenuItem("Edit Note");
                             MenuItem delEvent = new MenuItem("Delete Event");
 
-                            doctorView.m.MenuItems.Add(showDetails);
-                            doctorView.m.MenuItems.Add(editNote);
-                            doctorView.m.MenuItems.Add(delEvent);
+                            doctorView.eventMenu.MenuItems.Add(showDetails);
+                            doctorView.eventMenu.MenuItems.Add(editNote);
+                            doctorView.eventMenu.MenuItems.Add(delEvent);
 
                             showDetails.Click += new EventHandler(doctorView.eventShowDetails);
                             editNote.Click += new EventHandler(doctorView.eventEditNote);
                             delEvent.Click += new EventHandler(doctorView.eventDeleteEvent);
-                            doctorView.m.Collapse += (s, a) => state = STATE_FREE_FOR_ALL;
+                            doctorView.eventMenu.Collapse += (s, a) => state = STATE_FREE_FOR_ALL;
                         }
                         // The state is set before Show and cleared when the menu closes, so a left
                         // release meanwhile is handled by the menu branch in doMouseUp.
                         state = STATE_EVENT_MENU_DISPLAYED;
-                        doctorView.m.Show(openGLControl, new Point(e.X, e.Y));
+                        doctorView.eventMenu.Show(openGLControl, new Point(e.X, e.Y));
                         return;
                     }
 
