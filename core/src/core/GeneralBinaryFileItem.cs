@@ -16,7 +16,7 @@ namespace core
         private GeneralBinaryFile binaryFile;
 
         /// <summary>
-        /// A list of GeneralBinaryFileItemColumned data columns added through code.
+        /// A list of GeneralBinaryFileItemColumn data columns added through code.
         /// </summary>
         private List<GeneralBinaryFileItemColumn> columns = new List<GeneralBinaryFileItemColumn>();
 

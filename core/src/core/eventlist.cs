@@ -124,7 +124,7 @@ namespace core
         }
 
         /// <summary>
-        /// Raises the LisChanged event.
+        /// Raises the ListChanged event.
         /// </summary>
         protected virtual void OnListChanged(ListChangedEventArgs ev)
         {
