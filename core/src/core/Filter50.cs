@@ -170,23 +170,7 @@ namespace core
             {         
                 freqOfData = s.SamplesPerRecord / 2;
 
-                // Every multiple of 50 Hz up to half the rate is cleared as a 1 Hz wide band,
-                // so at 32 bins per Hz the 50 Hz band is bins 1584..1615, and so is its mirror
-                // in the upper half of the arrays, as for the band above.
-                for (int freq50 = 50; freq50 <= freqOfData; freq50 += 50)
-                {
-                    
-                    freq_from = freq50 - 0.5;
-                    freq_to = freq50 + 0.5;
-                    lo = (int)((newLength / 2) * (freq_from / freqOfData));
-                    hi = (int)((newLength / 2) * (freq_to / freqOfData));
-                    newArray = new int[hi - lo];
-                    //nullify band (removing)
-                    newArray.CopyTo(real, lo);
-                    newArray.CopyTo(img, lo);
-                    newArray.CopyTo(real, newLength - hi);
-                    newArray.CopyTo(img, newLength - hi);
-                }
+                clear50HzBands(real, img, newLength, freqOfData);
 
             
             }
@@ -345,24 +329,8 @@ namespace core
                
                 freqOfData = s.SamplesPerRecord / 2;
 
-                // This is the same 50 Hz harmonic loop as in applyFilterPP, and it runs only when
-                // f50 is set.
-                for (int freq50 = 50; freq50 <= freqOfData; freq50 += 50)
-                {
-                    
-                //2. найдем привязку ДПФ к частоте
-                    freq_from = freq50 - 0.5;
-                    freq_to = freq50 + 0.5;
-                    lo = (int)((newLength / 2) * (freq_from / freqOfData));
-                    hi = (int)((newLength / 2) * (freq_to / freqOfData));
-                    newArray = new int[hi - lo];
-                    
-                    //3 удаление полосы
-                    newArray.CopyTo(real, lo);
-                    newArray.CopyTo(img, lo);
-                    newArray.CopyTo(real, newLength - hi);
-                    newArray.CopyTo(img, newLength - hi);
-                }
+                // The same 50 Hz harmonic bands as in applyFilterPP, cleared only when f50 is set.
+                clear50HzBands(real, img, newLength, freqOfData);
 
             
             }
@@ -435,8 +403,29 @@ namespace core
 
             double freqOfData = s.SamplesPerRecord / 2;
 
-            // Every 50 Hz multiple up to half the rate is notched with a 1 Hz wide band and its
-            // mirror, whatever f50 is set to.
+            // Every 50 Hz multiple is notched, whatever f50 is set to.
+            clear50HzBands(real, img, newLength, freqOfData);
+
+            double[] invRecord;
+            dpf.TransformBackward(real, img, out invRecord); //получение обратного результата
+
+            s.fftRecord.records.StartWrite();
+
+            for (int i = startIndex; i < endIndex; i++)
+            {
+                s.fftRecord.records.WriteValue(i, (float)invRecord[i - startIndex]);
+            }
+
+            s.fftRecord.records.EndWrite();
+        }
+
+        /// <summary>
+        /// Clears every multiple of 50 Hz up to half the rate (freqOfData) as a 1 Hz wide band, and
+        /// its mirror in the upper half of the arrays. At 32 bins per Hz the 50 Hz band is bins
+        /// 1584..1615.
+        /// </summary>
+        private static void clear50HzBands(double[] real, double[] img, int newLength, double freqOfData)
+        {
             for (int freq50 = 50; freq50 <= freqOfData; freq50 += 50)
             {
                 double freq_from = freq50 - 0.5;
@@ -450,18 +439,6 @@ namespace core
                 newArray.CopyTo(real, newLength - hi);
                 newArray.CopyTo(img, newLength - hi);
             }
-
-            double[] invRecord;
-            dpf.TransformBackward(real, img, out invRecord); //получение обратного результата
-
-            s.fftRecord.records.StartWrite();
-
-            for (int i = startIndex; i < endIndex; i++)
-            {
-                s.fftRecord.records.WriteValue(i, (float)invRecord[i - startIndex]);
-            }
-
-            s.fftRecord.records.EndWrite();
         }
 
         #region integer math
