@@ -37,6 +37,19 @@ namespace core
         }
 
         /// <summary>
+        /// The user's own text of the note: whatever follows the last separator, or the whole note
+        /// when it has none.
+        /// </summary>
+        public string UserText
+        {
+            get
+            {
+                int i = note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
+                return i < 0 ? note : note.Substring(i + CONSTANT.DefaultMontageLabelSeparator.Length);
+            }
+        }
+
+        /// <summary>
         /// A copy of the channels, top to bottom.
         /// </summary>
         public Signal[] Signals

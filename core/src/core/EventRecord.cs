@@ -335,18 +335,11 @@ namespace core
                             channelsName = core.activeMontage.getSignals()[channelsID[0] - 1].label + " - " + core.activeMontage.getSignals()[channelsID[1] - 1].label;
                             //zpracování poznámky
                             //poznámka začíná umístěním montáže, ve které bude událost zobrazena
-                            int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
                             // Whatever follows the last separator, or the whole note when it has
                             // none, is treated as the user's own text and is carried over.
-                            index += CONSTANT.DefaultMontageLabelSeparator.Length;
-                            String pomLabel;
-                            if (index < CONSTANT.DefaultMontageLabelSeparator.Length)
-                                pomLabel = ev.Note;
-                            else
-                                pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                             // The note is rebuilt as montage label, separator, channel labels,
                             // separator, user text.
-                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + core.activeMontage.getSignals()[channelsID[0] - 1].label + " - " + core.activeMontage.getSignals()[channelsID[1] - 1].label + CONSTANT.DefaultMontageLabelSeparator + pomLabel;
+                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + core.activeMontage.getSignals()[channelsID[0] - 1].label + " - " + core.activeMontage.getSignals()[channelsID[1] - 1].label + CONSTANT.DefaultMontageLabelSeparator + ev.UserText;
                         }
                     }
                     catch (Exception)
@@ -365,16 +358,9 @@ namespace core
                         //Vymazání dříve zadaných kanálů
                         //zpracování poznámky
                         //poznámka začíná umístěním montáže, ve které bude událost zobrazena
-                        int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
-                        index += CONSTANT.DefaultMontageLabelSeparator.Length;
-                        String pomLabel;
-                        if (index < CONSTANT.DefaultMontageLabelSeparator.Length)
-                            pomLabel = ev.Note;
-                        else
-                            pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
                         // The channel part is dropped from the note; only the montage label and
                         // the user text remain.
-                        ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + pomLabel;
+                        ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + ev.UserText;
                     }
                     else
                     {
@@ -399,14 +385,7 @@ namespace core
                             channelsName = core.activeMontage.getSignals()[channelsID[0] - 1].label;
                             //zpracování poznámky
                             //poznámka začíná umístěním montáže, ve které bude událost zobrazena
-                            int index = ev.Note.LastIndexOf(CONSTANT.DefaultMontageLabelSeparator);
-                            index += CONSTANT.DefaultMontageLabelSeparator.Length;
-                            String pomLabel;
-                            if (index < CONSTANT.DefaultMontageLabelSeparator.Length)
-                                pomLabel = ev.Note;
-                            else
-                                pomLabel = ev.Note.Substring(index, (ev.Note.Length - index));
-                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + core.activeMontage.getSignals()[channelsID[0] - 1].label + CONSTANT.DefaultMontageLabelSeparator + pomLabel;
+                            ev.Note = Settings.montage_list[montageid].Label + CONSTANT.DefaultMontageLabelSeparator + core.activeMontage.getSignals()[channelsID[0] - 1].label + CONSTANT.DefaultMontageLabelSeparator + ev.UserText;
                         }
                         catch (Exception)
                         {
